@@ -1,0 +1,37 @@
+using UnityEngine;
+using UnityEngine.Playables;
+
+public class AgentAnimationPlayable : MonoBehaviour
+{
+    private PlayableGraph playableGraph;
+
+    public Animator mAnimator;
+
+    public AnimationClip idleAnimation;
+    public AnimationClip walkAnimation;
+    public AnimationClip deathAnimation;
+    public float animationSpeed;
+
+
+    void OnDisable()
+    {
+        playableGraph.Destroy();
+    }
+
+
+    void PlayIdleAnimation()
+    {
+        AnimationPlayableUtilities.PlayClip(GetComponent<Animator>(), idleAnimation, out playableGraph);
+    }
+
+    void PlayWalkAnimation()
+    {
+        AnimationPlayableUtilities.PlayClip(GetComponent<Animator>(), walkAnimation, out playableGraph);
+    }
+
+    void PlayDeathAnimation()
+    {
+        AnimationPlayableUtilities.PlayClip(GetComponent<Animator>(), deathAnimation, out playableGraph);
+    }
+
+}

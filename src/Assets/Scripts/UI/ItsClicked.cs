@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ItsClicked : MonoBehaviour {
+
+    public void Clicked()
+    {
+        Debug.Log("Clicked");
+    }
+}
