@@ -17,6 +17,12 @@ namespace DG.Tweening.Core
         {
             DOTween.Tick(Time.deltaTime, Time.unscaledDeltaTime);
         }
+
+        // The tweens go with the runner (when the world is torn down), as DOTween clears itself when its component goes.
+        private void OnDestroy()
+        {
+            DOTween.Clear();
+        }
     }
 }
 
@@ -273,6 +279,15 @@ namespace DG.Tweening
             }
             tweens.Add(tween);
             return tween;
+        }
+
+        internal static void Clear()
+        {
+            foreach (Tween t in tweens)
+            {
+                t.active = false;
+            }
+            tweens.Clear();
         }
 
         internal static void Tick(float deltaTime, float unscaledDeltaTime)
