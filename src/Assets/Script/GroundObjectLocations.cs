@@ -963,7 +963,7 @@ public class GroundObjectLocations : MonoBehaviour
 
     public void InstantiateLoot(Vector3 position, Item type, bool isSelected = false)
     {
-        if (type == Item.none)
+        if (type == Item.None)
         {
             return;
         }

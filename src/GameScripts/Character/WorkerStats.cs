@@ -55,7 +55,12 @@ public enum Skills
     Forager,
     Hunter,
     Teacher,
-    Lumberjack
+    Lumberjack,
+    BeastOfBurden,
+    Drunk,
+    CritcalStrike,
+    CripplingBlow,
+    Precision
      
 }
 

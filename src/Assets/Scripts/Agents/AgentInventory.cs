@@ -144,7 +144,7 @@ public class AgentInventory : MonoBehaviour
             //dont bother. Can't carry anything
             return;
         }
-        if (hasItemInSlot[(int)ItemSlots.Resource])
+        if (hasItemInSlot[(int)ItemSlots.CarryItem])
         {
             cartComponent.UpdateResource(type, carryQuantity);
         }
@@ -170,7 +170,7 @@ public class AgentInventory : MonoBehaviour
             carryQuantity = 0;
         }
 
-        if (hasItemInSlot[(int)ItemSlots.Resource])
+        if (hasItemInSlot[(int)ItemSlots.CarryItem])
         {
             cartComponent.UpdateResource(carriedType, carryQuantity);
         }
@@ -192,7 +192,7 @@ public class AgentInventory : MonoBehaviour
     public void SetResource(int quantity)
     {
         carryQuantity =  quantity;
-        if (hasItemInSlot[(int)ItemSlots.Resource])
+        if (hasItemInSlot[(int)ItemSlots.CarryItem])
         {
             cartComponent.UpdateResource(carriedType, carryQuantity);
         }
@@ -282,7 +282,7 @@ public class AgentInventory : MonoBehaviour
     {
         int left = b.AddResouceAndGetRemaining(carriedType, carryQuantity);
         carryQuantity = left;
-        if (hasItemInSlot[(int)ItemSlots.Resource])
+        if (hasItemInSlot[(int)ItemSlots.CarryItem])
         {
             cartComponent.UpdateResource(carriedType, carryQuantity);
         }
@@ -346,7 +346,7 @@ public class AgentInventory : MonoBehaviour
             
             hideClothes(true, agent);
         }
-        if (hasItemInSlot[(int)ItemSlots.Resource])
+        if (hasItemInSlot[(int)ItemSlots.CarryItem])
         {
             cartComponent.UpdateResource(carriedType, carryQuantity);
         }
@@ -395,7 +395,7 @@ public class AgentInventory : MonoBehaviour
             //dont bother. Can't carry anything
             return;
         }
-        JobDetail myjob = GameController.GetInstance().jobData.GetJobData(newJob);
+        JobDetails myjob = GameController.GetInstance().jobData.GetJobData(newJob);
         for(int a = 0; a < hasItemInSlot.Length; a++)
         {
             if (hasItemInSlot[a])
@@ -498,9 +498,9 @@ public class AgentInventory : MonoBehaviour
         {
             bonus = 1;
         }
-        if (hasItemInSlot[(int)ItemSlots.Resource])
+        if (hasItemInSlot[(int)ItemSlots.CarryItem])
         {
-            Item itm = itemInSlot[(int)ItemSlots.Resource];
+            Item itm = itemInSlot[(int)ItemSlots.CarryItem];
             return GameController.GetInstance().itemData.GetItemDetails(itm).effectiveness + bonus;
         }
         return baseCapacity + bonus;

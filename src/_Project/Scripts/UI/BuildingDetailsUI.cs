@@ -95,7 +95,7 @@ public class BuildingDetailsUI : MonoBehaviour
         //If under construction, show progress. Otherwise show stuff
         if (isUnderConstruction == false)
         {
-            destroyButton.SetActive(mBuilding.myType != BuildingType.Den);
+            destroyButton.SetActive(mBuilding.myType != Building.Den);
             if (mBuilding.hasWorkers())
             {
                 buildingWorkerCount.text = "" + mBuilding.GetWorkerCount() + "/" + mBuilding.GetMaxWorkers();

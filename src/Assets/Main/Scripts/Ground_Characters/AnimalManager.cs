@@ -26,7 +26,7 @@ public class AnimalManager : MonoBehaviour, ICharacterManager
 
     public int[,] mPositions;
 
-    DayPhase mCurrentPhase = DayPhase.DayTime;
+    DayPhase mCurrentPhase = DayPhase.Day;
 
     void Awake()
     {

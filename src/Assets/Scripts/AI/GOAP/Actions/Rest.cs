@@ -51,7 +51,7 @@ public class Rest : GoapAction
         {
             yield return new WaitForSeconds(7);
         }
-        else if(mAgent.myType == AgentType.Villager)
+        else if(mAgent.myType == AgentType.Worker)
         {
             if(mAgent.myStats.HasSkill(Skills.HardWorking))
             {

@@ -1,0 +1,7 @@
+public enum AntiAliasingOptions
+{
+    NONE,
+    x2,
+    x4,
+    x8
+}

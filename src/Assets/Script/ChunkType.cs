@@ -1,0 +1,9 @@
+public enum ChunkType
+{
+    Meadow,
+    Forest,
+    Rocks,
+    Lake,
+    River,
+    Shore
+}

@@ -1,0 +1,9 @@
+public enum TileType
+{
+    Ground,
+    Tree,
+    Rock,
+    Lake,
+    River,
+    Shoreline
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ItemObject
+{
+    public Item iName;
+    public GameObject iObj;
+}

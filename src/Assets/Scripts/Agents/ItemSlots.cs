@@ -1,0 +1,7 @@
+public enum ItemSlots
+{
+    RightHand,
+    LeftHand,
+    Armor,
+    CarryItem
+}

@@ -1,0 +1,11 @@
+public enum ItemType
+{
+    None,
+    Torch,
+    Tool,
+    RangedWeapon,
+    Shield,
+    Cart,
+    Food,
+    Ship
+}

@@ -1,0 +1,11 @@
+public enum MainBarOptions
+{
+    None,
+    Build,
+    Workers,
+    Resources,
+    Expedetion,
+    Menu,
+    WorkerDetails,
+    BuildingDetails
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class WorldTileSaveData
+{
+    public string cityName;
+}

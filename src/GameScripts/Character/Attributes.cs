@@ -1,0 +1,6 @@
+public enum Attributes
+{
+    Strength,
+    Agility,
+    Intelligence
+}

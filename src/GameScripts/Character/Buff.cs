@@ -1,0 +1,6 @@
+public enum Buff
+{
+    Bleed,
+    Crippled,
+    Poison
+}

@@ -1,0 +1,10 @@
+public enum AgentType
+{
+    Worker,
+    Deer,
+    Boar,
+    Titan,
+    Thief,
+    Raider,
+    Slayer
+}

@@ -1,0 +1,24 @@
+public enum Building
+{
+    Bonfire,
+    Hut,
+    Storehouse,
+    Treasury,
+    Road,
+    Bridge,
+    Logging_Camp,
+    Hunting_Lodge,
+    Farm,
+    Brickyard,
+    Winery,
+    Tannery,
+    Carpenter_Workshop,
+    Shipyard,
+    Trading_Dock,
+    Barracks,
+    Guard_Tower,
+    Archery_Range,
+    Sparring_Ground,
+    Alchemy_Lab,
+    Den
+}

@@ -1,0 +1,7 @@
+public enum BuiltOn
+{
+    Ground,
+    River,
+    Shoreline,
+    MapChunk
+}

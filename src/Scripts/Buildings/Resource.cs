@@ -1,0 +1,10 @@
+public enum Resource
+{
+    Wood,
+    Food,
+    Skin,
+    Leather,
+    Brick,
+    Wine,
+    SunStone
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class ResourceCostAtLevel
+{
+    public Resource requiredResource;
+    public int requiredQuantity;
+    public int addedQuantity;
+}

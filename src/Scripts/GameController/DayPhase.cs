@@ -1,0 +1,7 @@
+public enum DayPhase
+{
+    Dawn,
+    Day,
+    Dusk,
+    Night
+}

@@ -1,0 +1,6 @@
+public enum MainQuest
+{
+    TradeForSunStone,
+    TradeReceived,
+    KillSlayer
+}

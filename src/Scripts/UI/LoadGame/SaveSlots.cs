@@ -1,0 +1,6 @@
+public enum SaveSlots
+{
+    Slot1,
+    Slot2,
+    Slot3
+}

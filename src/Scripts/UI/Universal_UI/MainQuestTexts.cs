@@ -1,0 +1,6 @@
+public enum MainQuestTexts
+{
+    TradeForSunStone,
+    TradeReceived,
+    KillSlayer
+}

@@ -1,0 +1,9 @@
+public enum MenuTexts
+{
+    StartNewGame,
+    DAY,
+    Days,
+    SurvivalDays,
+    on,
+    off
+}

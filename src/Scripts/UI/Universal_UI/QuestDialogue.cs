@@ -1,0 +1,6 @@
+public enum QuestDialogue
+{
+    TraderArrives,
+    SunStoneOffer,
+    SlayerWarning
+}

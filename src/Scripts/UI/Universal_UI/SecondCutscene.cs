@@ -1,0 +1,6 @@
+public enum SecondCutscene
+{
+    Line1,
+    Line2,
+    Line3
+}

@@ -1,0 +1,7 @@
+public enum StartCutscene
+{
+    Line1,
+    Line2,
+    Line3,
+    Line4
+}

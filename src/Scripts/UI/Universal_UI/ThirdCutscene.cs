@@ -1,0 +1,6 @@
+public enum ThirdCutscene
+{
+    Line1,
+    Line2,
+    Line3
+}

@@ -1,0 +1,5 @@
+public enum Tutorial
+{
+    PlaceBonfire,
+    BuildHuntingLodge
+}

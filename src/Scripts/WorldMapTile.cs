@@ -1,0 +1,8 @@
+public enum WorldMapTile
+{
+    Home,
+    Ithor,
+    Stygai,
+    Mistwood,
+    Ashrock
+}

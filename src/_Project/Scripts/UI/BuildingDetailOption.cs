@@ -1,0 +1,13 @@
+public enum BuildingDetailOption
+{
+    Workers,
+    Storage,
+    Production,
+    Crafting,
+    Training,
+    Population,
+    Dock,
+    Expedition,
+    Summoner,
+    Settings
+}
