@@ -1,0 +1,71 @@
+// Stand-in for UnityEngine.Plane and Ray: the ground plane that screen rays are cast onto.
+using System;
+
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        Vector3 m_Origin;
+        Vector3 m_Direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            m_Origin = origin;
+            m_Direction = direction.normalized;
+        }
+
+        public Vector3 origin
+        {
+            get { return m_Origin; }
+            set { m_Origin = value; }
+        }
+
+        // Always unit length (or zero), as in Unity.
+        public Vector3 direction
+        {
+            get { return m_Direction; }
+            set { m_Direction = value.normalized; }
+        }
+
+        public Vector3 GetPoint(float distance)
+        {
+            return m_Origin + m_Direction * distance;
+        }
+
+        public override string ToString()
+        {
+            return "Origin: " + m_Origin + ", Dir: " + m_Direction;
+        }
+    }
+
+    // The points p with Dot(normal, p) + distance == 0.
+    public struct Plane
+    {
+        Vector3 m_Normal;
+        float m_Distance;
+
+        public Plane(Vector3 inNormal, Vector3 inPoint)
+        {
+            m_Normal = inNormal.normalized;
+            m_Distance = -Vector3.Dot(m_Normal, inPoint);
+        }
+
+        public Vector3 normal { get { return m_Normal; } }
+        public float distance { get { return m_Distance; } }
+
+        // True when the ray hits the plane in front of its origin; enter is the distance along the ray
+        // (negative when the plane is behind, 0 when the ray runs parallel to it).
+        public bool Raycast(Ray ray, out float enter)
+        {
+            float vdot = Vector3.Dot(ray.direction, m_Normal);
+            float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
+            if (Math.Abs(vdot) < Mathf.Epsilon)
+            {
+                enter = 0f;
+                return false;
+            }
+            enter = ndot / vdot;
+            return enter > 0f;
+        }
+    }
+}
