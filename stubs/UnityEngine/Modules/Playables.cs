@@ -1,0 +1,102 @@
+// Stand-in for UnityEngine.Playables (PlayableDirector, PlayableGraph, AnimationPlayableUtilities): a director runs for its duration in game time.
+using System;
+
+namespace UnityEngine.Playables
+{
+    public enum PlayState
+    {
+        Paused,
+        Playing
+    }
+
+    // Play runs the director for `duration` seconds of game time (Time.deltaTime, counted in its
+    // Update); then it stops, goes back to time 0 and raises `stopped` with itself. Stop does the same at once.
+    public class PlayableDirector : MonoBehaviour
+    {
+        [SerializeField] private double durationState;
+        private double timeState;
+        private PlayState stateValue = PlayState.Paused;
+
+        public event Action<PlayableDirector> stopped;
+
+        // Headless there is no timeline asset to read the length from: the scene or test sets it.
+        public double duration
+        {
+            get { return durationState; }
+            set { durationState = value; }
+        }
+
+        public double time
+        {
+            get { return timeState; }
+            set { timeState = value; }
+        }
+
+        public PlayState state
+        {
+            get { return stateValue; }
+        }
+
+        public void Play()
+        {
+            stateValue = PlayState.Playing;
+        }
+
+        public void Stop()
+        {
+            if (stateValue != PlayState.Playing)
+            {
+                return;
+            }
+            stateValue = PlayState.Paused;
+            timeState = 0;
+            if (stopped != null)
+            {
+                stopped(this);
+            }
+        }
+
+        void Update()
+        {
+            if (stateValue != PlayState.Playing)
+            {
+                return;
+            }
+            timeState += Time.deltaTime;
+            if (timeState >= durationState)
+            {
+                Stop();
+            }
+        }
+    }
+
+    // A graph made to play one clip on an Animator. Nothing is evaluated headless; it is only created and destroyed.
+    public struct PlayableGraph
+    {
+        private bool created;
+
+        internal static PlayableGraph Create()
+        {
+            return new PlayableGraph { created = true };
+        }
+
+        public bool IsValid()
+        {
+            return created;
+        }
+
+        // Destroying a graph that was never made (or already destroyed) does nothing here.
+        public void Destroy()
+        {
+            created = false;
+        }
+    }
+
+    public static class AnimationPlayableUtilities
+    {
+        public static void PlayClip(Animator animator, AnimationClip clip, out PlayableGraph graph)
+        {
+            graph = PlayableGraph.Create();
+        }
+    }
+}

@@ -1,0 +1,123 @@
+// Stand-in for UnityEngine's rendering types (Sprite, Material, Renderer, SpriteRenderer, LineRenderer, TrailRenderer, Light): the state a script sets, nothing drawn.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    // An image asset; a headless run only names it.
+    public class Sprite : Object
+    {
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+
+        public void SetFloat(string name, float value)
+        {
+            floats[name] = value;
+        }
+
+        // What SetFloat last stored under the name, 0 if nothing.
+        public float GetFloat(string name)
+        {
+            float v;
+            return floats.TryGetValue(name, out v) ? v : 0f;
+        }
+    }
+
+    public class Renderer : Component
+    {
+        [SerializeField] private bool enabledState = true;
+
+        public bool enabled
+        {
+            get { return enabledState; }
+            set { enabledState = value; }
+        }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        [SerializeField] private Sprite spriteState;
+        [SerializeField] private Color colorState = Color.white;
+
+        public Sprite sprite
+        {
+            get { return spriteState; }
+            set { spriteState = value; }
+        }
+
+        public Color color
+        {
+            get { return colorState; }
+            set { colorState = value; }
+        }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        [SerializeField] private Vector3[] positions = new Vector3[0];
+
+        // Growing the count adds points at the origin; shrinking it drops the last ones.
+        public int positionCount
+        {
+            get { return positions.Length; }
+            set
+            {
+                Vector3[] resized = new Vector3[Mathf.Max(0, value)];
+                System.Array.Copy(positions, resized, Mathf.Min(positions.Length, resized.Length));
+                positions = resized;
+            }
+        }
+
+        // Sets the first positionCount points from the array.
+        public void SetPositions(Vector3[] points)
+        {
+            System.Array.Copy(points, positions, Mathf.Min(points.Length, positions.Length));
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            return positions[index];
+        }
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        [SerializeField] private bool emittingState = true;
+
+        public bool emitting
+        {
+            get { return emittingState; }
+            set { emittingState = value; }
+        }
+    }
+
+    public class Light : Behaviour
+    {
+        [SerializeField] private float intensityState = 1f;
+        [SerializeField] private Color colorState = Color.white;
+
+        public float intensity
+        {
+            get { return intensityState; }
+            set { intensityState = value; }
+        }
+
+        public Color color
+        {
+            get { return colorState; }
+            set { colorState = value; }
+        }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    // A script imports this namespace and names nothing in it; this keeps the namespace in existence.
+    public enum ShadowCastingMode
+    {
+        Off,
+        On
+    }
+}
