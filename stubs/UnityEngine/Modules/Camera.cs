@@ -90,7 +90,7 @@ namespace UnityEngine
             }
             else
             {
-                halfHeight = Mathf.Tan(fieldOfViewState * 0.5f * Mathf.Deg2Rad) * depth;
+                halfHeight = (float)System.Math.Tan(fieldOfViewState * 0.5f * System.Math.PI / 180.0) * depth;
             }
             return new Vector3(nx * halfHeight * aspect, ny * halfHeight, depth);
         }

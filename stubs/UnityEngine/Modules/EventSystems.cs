@@ -45,7 +45,11 @@ namespace UnityEngine.EventSystems
         // The first enabled EventSystem.
         public static EventSystem current
         {
-            get { return systems.Count > 0 ? systems[0] : null; }
+            get
+            {
+                systems.RemoveAll(s => s == null);
+                return systems.Count > 0 ? systems[0] : null;
+            }
         }
 
         public GameObject currentSelectedGameObject
