@@ -53,7 +53,7 @@ namespace UnityEngine
             quitRequested = false;
             activeScene = new SceneManagement.Scene(-1, "");
             Time.Reset();
-            Input.EndFrame();
+            Input.Reset();
         }
 
         internal static void LoadScene(int index, string name)
