@@ -49,7 +49,7 @@ public class HutBuilding : MonoBehaviour, IBuilding
         List<AIAgent> workers = new List<AIAgent>();
         for (int i = 0; i < WorkerManager.GetInstance().mWorkers.Length; i++)
         {
-            for (int j = 0; j < WorkerManager.GetInstance().mWorkers[i].Length; j++)
+            for (int j = 0; j < WorkerManager.GetInstance().mWorkers[i].Count; j++)
             {
                 AIAgent agent = WorkerManager.GetInstance().mWorkers[i][j];
                 if (agent.GetHome() == myBuilding)

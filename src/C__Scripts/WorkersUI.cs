@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class WorkersUI : MonoBehaviour
+{
+    public void Show(Jobs job)
+    {
+    }
+}
