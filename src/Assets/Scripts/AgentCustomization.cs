@@ -86,7 +86,7 @@ public class AgentCustomization : MonoBehaviour
         int hairNo = 0;
         if (isMale)
         {
-            hairNo = Random.Range(0, hairs.Count - 1);
+            hairNo = Random.Range(0, hairs.Count);
             if(hasHair)
             {
                 hairs[hairNo].SetActive(true);
@@ -94,7 +94,7 @@ public class AgentCustomization : MonoBehaviour
         }
         else
         {
-            hairNo = Random.Range(0, femaleHairs.Count - 1);
+            hairNo = Random.Range(0, femaleHairs.Count);
 
             if (hasHair)
             {
@@ -139,12 +139,12 @@ public class AgentCustomization : MonoBehaviour
         int bodyType = 0;
         if (isMale)
         {
-            bodyType = Random.Range(0, body.Count - 1);
+            bodyType = Random.Range(0, body.Count);
             body[bodyType].SetActive(true);
         }
         else
         {
-            bodyType = Random.Range(0, femaleBody.Count - 1);
+            bodyType = Random.Range(0, femaleBody.Count);
             femaleBody[bodyType].SetActive(true);
         }
         return bodyType;
@@ -163,12 +163,12 @@ public class AgentCustomization : MonoBehaviour
         int upperType = 0;
         if (isMale)
         {
-            upperType = Random.Range(0, upper.Count - 1);
+            upperType = Random.Range(0, upper.Count);
             upper[upperType].SetActive(true);
         }
         else
         {
-            upperType = Random.Range(0, femaleUpper.Count - 1);
+            upperType = Random.Range(0, femaleUpper.Count);
             femaleUpper[upperType].SetActive(true);
         }
 

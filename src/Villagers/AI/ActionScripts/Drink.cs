@@ -83,7 +83,7 @@ public class EatFood : GoapAction
     {
         if (hasResource && mAgent.myStats.CanEat())
         {
-            mAgent.myInventory.RemoveResource();
+            mAgent.myInventory.RemoveResource(1);
             mAgent.myStats.currentStomachFill++;
             mAgent.myStats.ResetHealth();
         }
@@ -122,13 +122,13 @@ public class EatFood : GoapAction
             {
                 if (mAgent.myInventory.HasResource(requiredResource) > 0)
                 {
-                    mAgent.myInventory.RemoveResource();
+                    mAgent.myInventory.RemoveResource(1);
                 }
                 else
                 {
                     if (storageBuildingToTarget != null)
                     {
-                        if (storageBuildingToTarget.RemoveResouceFromStorage(requiredResource) >= 1)
+                        if (storageBuildingToTarget.RemoveResouceFromStorage(requiredResource, 1) >= 1)
                         { }                            
                         else
                         {

@@ -66,7 +66,7 @@ public class GatherWood : GoapAction
         mAgent.myAnimator.SetBool(StringHashID.Walk, false);
         int quantity = mAgent.myInventory.GetCarryCapacity(mAgent.myStats.HasSkill(Skills.BeastOfBurden), mAgent.myStats.mData.carryCapacity);
         bool hasAxe = false;
-        if (mAgent.myInventory.hasItemInSlot[(int)ItemSlots.RightHand] && mAgent.myInventory.GetSlotItem(ItemSlots.RightHand) == Item.Axe)
+        if (mAgent.myInventory.hasItemInSlot[(int)ItemSlots.LeftHand] && mAgent.myInventory.GetSlotItem(ItemSlots.LeftHand) == Item.Axe)
         {
             hasAxe = true;
         }

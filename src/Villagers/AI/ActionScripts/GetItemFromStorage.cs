@@ -136,7 +136,7 @@ class GetItemFromCarpenter : GoapAction
                         ItemDetails detail = GameController.GetInstance().itemData.GetItemDetails(item);
                         if (mAgent.myInventory.hasItemInSlot[(int)detail.slotTaken])
                         {
-                            mAgent.myInventory.SendItemFromInvenetoryToStorage(item, detail.slotTaken, mAgent);
+                            mAgent.myInventory.SendItemFromInvenetoryToStorage(mAgent.myInventory.GetSlotItem(detail.slotTaken), detail.slotTaken, mAgent);
                         }
                         mAgent.myInventory.AddItem(item, mAgent);
                         targetCarpenter.RemoveOneItemFromList(index);                        
