@@ -123,8 +123,8 @@ public class LootPin : MonoBehaviour
 
             Vector3 originalSize = new Vector3(originialScale, originialScale, originialScale);
 
-            lootIcon.transform.localScale = originalSize;
-            ring.transform.localScale = originalSize;
+            lootIcon.transform.localScale = lootScale;
+            ring.transform.localScale = ringScale;
 
             if (levelObj != null) levelObj.transform.localScale = originalSize;
             if (levelUpObj != null) levelUpObj.transform.localScale = originalSize;

@@ -155,7 +155,7 @@ public class CursorMovement : MonoBehaviour {
             transform.localPosition.y + grossPosition.y, 0);
 
         transform.localPosition = Vector3.Lerp(transform.localPosition, originPosition,
-            mainSpeed * Time.unscaledDeltaTime);
+            mainSpeed * Time.unscaledDeltaTime * currentSensitivity / Settings.defaultGamepadSensitivity);
 
         lastGrossPosition = transform.localPosition;
         grossPosition = Vector3.zero;

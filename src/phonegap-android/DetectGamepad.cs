@@ -63,6 +63,7 @@ public class DetectGamepad : MonoBehaviour
     }
     // Use this for initialization
     void Start() {
+        StartCoroutine(detect());
     }
 
     // Update is called once per frame

@@ -109,6 +109,7 @@ public class CameraControls : MonoBehaviour
             distance = (currentPosition - positionLastFrame).sqrMagnitude;
             direction = (currentPosition - positionLastFrame).normalized;
             DragSpeed = distanceSpeedCurve.Evaluate(distance);
+            multiplier = direction * -DragSpeed;
             
         }
         else

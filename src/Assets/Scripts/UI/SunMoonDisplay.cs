@@ -34,7 +34,7 @@ public class SunMoonDisplay : MonoBehaviour {
   public void OnDawn() {
     //Sun
     sunMoon.DORotate(new Vector3(0, 0, 0), 0.8f, RotateMode.Fast);
-    dayNumber.text = "DAY " + GameController.GetInstance().GetDay();
+    dayNumber.text = LocalizationController.GetInstance().currentLanguageData.GetLocalizedMenuName(MenuTexts.DAY).Replace("<DAYS>", GameController.GetInstance().GetDay().ToString());
   }
   public void OnDusk() {
     //Moon

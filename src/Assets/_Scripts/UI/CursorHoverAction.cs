@@ -61,6 +61,7 @@ public class CursorHoverAction : MonoBehaviour {
     // Update is called once per frame
     void Update() {
         if (isEnabled == false) {
+            isPointerOverUIObject = false;
             return;
         }
         currentHoverPointForTest = transform.position.x;

@@ -131,16 +131,9 @@ public class MainMenu : MonoBehaviour
     {
         RuntimeManager.PlayOneShot(clickSoundSmall, audioListener.position);
         Debug.Log("Show Saved Slots " + hasSaveFile);
-        if (hasSaveFile)
+        if (gameCenterRoutine == null)
         {
-            mainMenu.gameObject.SetActive(false);
-            saveSlotsMenu.gameObject.SetActive(true);
-        }
-        else
-        {
-            Debug.Log("Start Game WIth NO Save");
-            StartGame(false);
-            return;
+            gameCenterRoutine = StartCoroutine(WaitForTheGameCenterToEnd(() => gameCenterRoutine = null));
         }
     }
 

@@ -101,5 +101,8 @@ public class LocalizationController : MonoBehaviour
         {
             m.ChangeLanguage();
         }
+        foreach (CutsceneOneLocalization m in FindObjectsOfType<CutsceneOneLocalization>()) m.ChangeLanguage();
+        foreach (CutsceneTwoLocalization m in FindObjectsOfType<CutsceneTwoLocalization>()) m.ChangeLanguage();
+        foreach (CutsceneThreeLocalization m in FindObjectsOfType<CutsceneThreeLocalization>()) m.ChangeLanguage();
     }
 }

@@ -250,8 +250,6 @@ public class CameraMovement : MonoBehaviour
     //Mixture of Keyboard + Mouse Controls for Map Editor and Standalone
     void MouseKeyboardMovement(bool disableDrag)
     {
-        KeyboardDrag();
-
         if (!disableDrag)
         {
             EditorCameraDrag();
