@@ -836,7 +836,7 @@ public class GroundObjectLocations : MonoBehaviour
         return count;
     }
 
-    public bool IsBuildingOfTypeConstructed(Building type, bool onlyCompleted)//set to false to get the total count
+    public bool IsBuildingOfTypeConstructed(Building type, bool onlyCompleted = true)//set to false to get the total count
     {
         foreach (BuildingInstance building in buildingInstances)
         {

@@ -74,7 +74,7 @@ public class BuildingPlacementUI : MonoBehaviour
             if(GameController.GetInstance().GetDay() == 1)
             {
                 MainBarUI.GetInstance().tutorial.HideMessage();
-                MainBarUI.GetInstance().tutorial.ShowMessage(LocalizationController.GetInstance().currentLanguageData.GetLocalizedTutorialName(Tutorial.PlaceBonfire));
+                MainBarUI.GetInstance().tutorial.ShowMessage(LocalizationController.GetInstance().currentLanguageData.GetLocalizedTutorialName(Tutorial.PlaceBonfire), false);
             }
         }
     }
@@ -125,7 +125,7 @@ public class BuildingPlacementUI : MonoBehaviour
             grid0Z = SelectTile.GetInstance().gridZ;
 
             BuildingDetails details = GameController.GetInstance().buildingData.BuildingsData[(int)toBuild];
-            if(details.buildOn == BuiltOn.Ground || details.buildOn == BuiltOn.River || details.buildOn == BuiltOn.Shoreline)
+            if(details.buildOn == BuiltOn.Ground || details.buildOn == BuiltOn.River || details.buildOn == BuiltOn.Shoreline || details.buildOn == BuiltOn.MapChunk)
             {
                 Vector3 newPosition = new Vector3(SelectTile.GetInstance().gridX + 0.5f + finalOffestX, ghostBuilding.transform.position.y, SelectTile.GetInstance().gridZ + 0.5f + finalOffestY);
                 ghostBuilding.transform.position = Vector3.Lerp(ghostBuilding.transform.position, newPosition, Time.unscaledDeltaTime * 20);

@@ -146,7 +146,7 @@ public class ResourceStorageBuilding : MonoBehaviour, IBuilding
         int leftToSave = quantity - totalAdded;
         storedResources[(int)type] +=totalAdded;
         MainBarUI.GetInstance().UpdateResources();
-        GameController.GetInstance().floatingTextManagerInstance.ShowNewFloatingText(GameController.GetInstance().resourceData.GetResourceImage(type), "+", quantity, this.transform);
+        GameController.GetInstance().floatingTextManagerInstance.ShowNewFloatingText(GameController.GetInstance().resourceData.GetResourceImage(type), "+", totalAdded, this.transform);
 
         //add if available
         if (displaySlots != null)

@@ -72,11 +72,11 @@ public class SpawnTitan : MonoBehaviour, IBuilding
         {
             return;
         }
-        GroundObjectLocations.GetInstance().DeductResource(requiredResource, requiredQuantity);
         if (currentCooldown > 0)
         {
             return;
         }
+        GroundObjectLocations.GetInstance().DeductResource(requiredResource, requiredQuantity);
         if (spawnParticles != null)
         {
             for (int i = 0; i < spawnParticles.Length; i++)

@@ -140,7 +140,7 @@ public class MainBarUI : MonoBehaviour
         {
             mSelectedBuilding.SpeechBox.OnDeselect();
         }
-        else if (building != null)
+        if (building != null)
         {
             building.SpeechBox.OnSelect();
         }

@@ -102,7 +102,7 @@ public class TrainingBuilding : MonoBehaviour, IBuilding
             Debug.Log("has skill " + skillTraining);
             WorkerManager.GetInstance().ChangeJob(agent, myBuilding.GetDetails().buildingJob, Jobs.Builder);
         }
-        if(agent.myStats.HasSkill(negetiveSkill))
+        else if(agent.myStats.HasSkill(negetiveSkill))
         {
             Debug.Log("has negetive skill " + skillTraining);
             WorkerManager.GetInstance().ChangeJob(agent, myBuilding.GetDetails().buildingJob, Jobs.Builder);
