@@ -167,6 +167,18 @@ namespace UnityEngine
                 return !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false));
             }
 
+            // A listener on a scene object is what the editor keeps as a persistent call: the copy calls the copied object.
+            void CopyListeners(Events.UnityEventBase from, Events.UnityEventBase to)
+            {
+                foreach (Delegate d in from.listeners)
+                {
+                    if (d.Target is Object o)
+                    {
+                        to.listeners.Add(Delegate.CreateDelegate(d.GetType(), map.TryGetValue(o, out Object m) ? m : o, d.Method));
+                    }
+                }
+            }
+
             object CloneValue(object value, int depth)
             {
                 if (value == null) return null;
@@ -192,6 +204,7 @@ namespace UnityEngine
                 if (type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
                 {
                     object copy = Activator.CreateInstance(type);
+                    if (value is Events.UnityEventBase e) CopyListeners(e, (Events.UnityEventBase)copy);
                     foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     {
                         if (IsSerialized(f)) f.SetValue(copy, CloneValue(f.GetValue(value), depth + 1));

@@ -8,7 +8,7 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    // Listeners are runtime state: a copy made by Instantiate starts with none, as in Unity.
+    // A listener on a scene object is kept by Instantiate (pointed at the copy), as the editor's persistent calls are; others are runtime state.
     [Serializable]
     public abstract class UnityEventBase
     {
