@@ -40,6 +40,8 @@ public class ExpeditionUI : MonoBehaviour {
     public void Show(BuildingInstance aBuilding, DockBuilding dock) {
         mBuilding = aBuilding;
         mDock = dock;
+        foreach (AddResourceButton button in addResourceAddButtons)
+            button.Set(Resource.Food, this);
         DisplayExpeditionPanel();
     }
 

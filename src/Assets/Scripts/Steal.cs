@@ -135,7 +135,7 @@ public class Steal : GoapAction
         }
         
         mAgent.myInventory.carriedType = carriedResource;
-        mAgent.myInventory.SetResource(carryCapacity);
+        mAgent.myInventory.SetResource(Mathf.Min(maxResource, carryCapacity));
         yield return new WaitForSeconds(0.1f);
         FlowField.GetInstance().SetDirty(flowFieldKey);
         mAgent.OnFinishAction(myType, 1);

@@ -143,6 +143,7 @@ public class WaitAndAttack : GoapAction
             else
             {
                 Messages.GetInstance().ShowMessage(Messages.Message.Missed_shot, mAgent);
+                mAgent.myInventory.ResetWeapon();
             }
             isSuccess = (int)GoapResult.SUCCESS;
             yield return new WaitForSeconds(0.2f);

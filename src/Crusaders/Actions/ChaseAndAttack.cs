@@ -7,7 +7,7 @@ public class ChaseAndAttack : GoapAction
     GoapActions myType;
     List<AIAgent> enemies;
     AIAgent mAgent;
-    int flowFieldKey;
+    int flowFieldKey = -1;
 
     public ChaseAndAttack(AIAgent agent, GoapActions type)
     {

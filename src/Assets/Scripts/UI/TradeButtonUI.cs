@@ -81,7 +81,6 @@ public class TradeButtonUI : MonoBehaviour {
         {
             if (parent.DoTrade(Resource.SunStone, sell, 1, sQ, tradeRouteIndex))
             {
-                numberOfTrades = numberOfTrades + 1;
                 UpdateBuyText();
                 if (GameController.GetInstance().questStatus < MainQuest.TradeReceived)
                 {

@@ -17,16 +17,16 @@ public class AddResourceButton : MonoBehaviour
 
     void Update()
     {
-        GroundObjectLocations.GetInstance().GetTotalResourceQuantity(myType);
+        mQuantity.text = GroundObjectLocations.GetInstance().GetTotalResourceQuantity(myType).ToString();
     }
 
     public void OnClickPlus()
     {
-        GameUI.GetInstance().ClickSoundSmall();
+        myUI.AddResource();
     }
 
     public void OnClickMinus()
     {
-        GameUI.GetInstance().ClickSoundSmall();
+        myUI.RemoveResource();
     }
 }

@@ -32,6 +32,8 @@ public class Patrol : GoapAction
             patrolTargets.AddRange(GroundObjectLocations.GetInstance().GetCraftingBuilding());
         }
 
+        if (patrolTargets.Count == 0)
+            return false;
         BuildingInstance patrolTarget = patrolTargets[Random.Range(0, patrolTargets.Count)];
 
         flowFieldKey = FlowField.GetInstance().GetFlowField(FlowFieldType.patrolPoint, GroundObjectLocations.GetInstance().groundTiles, GroundObjectLocations.GetInstance().buildingsOnTile,
