@@ -72,7 +72,10 @@ public class BuildingInstance : MonoBehaviour
             }
         }
 
-        Blink(false);
+        if (blinkRenderers != null)
+        {
+            Blink(false);
+        }
         ShowLevel();
 
         buildingScript = GetComponent<IBuilding>();
@@ -309,6 +312,11 @@ public class BuildingInstance : MonoBehaviour
 
     public void TakeDamage(int damage)
     {
+        // already destroyed by an earlier hit
+        if (currentHealth <= 0)
+        {
+            return;
+        }
         currentHealth -= damage;
         if (currentHealth <= 0)
         {
