@@ -520,7 +520,7 @@ public class GroundObjectLocations : MonoBehaviour
         {
             size_x = details.xSize;
             size_y = details.ySize;
-            offsetX = size_x;
+            offsetX = size_x - 1;
             offsetY = size_y - 1;
         }
         else if (rotation == 270)
@@ -597,7 +597,7 @@ public class GroundObjectLocations : MonoBehaviour
         {
             size_x = details.xSize;
             size_y = details.ySize;
-            offsetX = size_x;
+            offsetX = size_x - 1;
             offsetY = size_y - 1;
         }
         else if (rotation == 270)

@@ -483,7 +483,7 @@ public class FlowField : MonoBehaviour
                         break;
                     case FlowFieldType.grazing:
                         if (groundTiles[x, y] == TileType.Lake ||
-                            (groundTiles[x, y] == TileType.River && y < GroundObjectLocations.GetInstance().groundTiles.GetLength(0) - 3))
+                            (groundTiles[x, y] == TileType.River && y < GroundObjectLocations.GetInstance().groundTiles.GetLength(1) - 3))
                         {
                             newIntegrationField[x, y] = 0;
                         }

@@ -1059,7 +1059,7 @@ public class CameraMovement : MonoBehaviour
             currentZoom = 0;
         }
 
-        float targetVal = cam.orthographicSize = minZoom + ((maxZoom - minZoom) * currentZoom);
+        float targetVal = minZoom + ((maxZoom - minZoom) * currentZoom);
 
         float temp = 0;
 
