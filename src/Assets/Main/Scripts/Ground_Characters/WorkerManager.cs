@@ -391,7 +391,8 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
         }
 
         //items
-        if (jobDetails.requiredItem != ItemType.None)
+        if (jobDetails.requiredItem != ItemType.None && !HasRequiredItem(agent, jobDetails.requiredItem)
+            && (jobDetails.requiredItem == ItemType.Torch || IsItemInStock(jobDetails.requiredItem)))
         {
             if (Try(agent, GoapActions.GetRequiredItem, job)) return;
         }
@@ -419,6 +420,40 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
         }
 
         Try(agent, GoapActions.Rest, job);
+    }
+
+    bool HasRequiredItem(AIAgent agent, ItemType type)
+    {
+        ItemData itemData = GameController.GetInstance().itemData;
+        for (int i = 0; i < agent.myInventory.hasItemInSlot.Length; i++)
+        {
+            if (agent.myInventory.hasItemInSlot[i] && itemData.IsOfType(agent.myInventory.GetSlotItem((ItemSlots)i), type))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    //a workshop holds a finished item of the type (a torch is lit at the bonfire instead)
+    bool IsItemInStock(ItemType type)
+    {
+        ItemData itemData = GameController.GetInstance().itemData;
+        foreach (BuildingInstance building in GroundObjectLocations.GetInstance().GetCraftingBuilding())
+        {
+            if (building == null || building.crafting == null)
+            {
+                continue;
+            }
+            for (int i = 0; i < building.crafting.craftableItems.Count; i++)
+            {
+                if (building.crafting.itemsUnderConstruction[i].currentQuantity > 0 && itemData.IsOfType(building.crafting.craftableItems[i], type))
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
     }
 
     bool HasEmptySlot(AIAgent agent)
@@ -876,7 +911,8 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
             RemoveTitan();
             return;
         }
-        if (mChoosing > 0)
+        //an action that was cancelled ends late, or another is already running
+        if (mChoosing > 0 || agent.isExecutingAction || agent.waitingToRemove)
         {
             return;
         }
