@@ -7,14 +7,16 @@ public class WorkersUI : MonoBehaviour
     public Text jobName;
     public Transform buttonsParent;
     public WorkerButton buttonPrototype;
-    public List<WorkerButton> buttonInstances;
+    public List<WorkerButton> buttonInstances = new List<WorkerButton>();
 
     Jobs mJob;
+    bool isShown;
     List<AIAgent> mShown = new List<AIAgent>();
 
     public void Show(Jobs job)
     {
         mJob = job;
+        isShown = true;
         jobName.text = LocalizationController.GetInstance().currentLanguageData.GetLocalizedJobName(job);
 
         mShown = WorkerManager.GetInstance().GetAllWorkersOfType(job);
@@ -44,6 +46,10 @@ public class WorkersUI : MonoBehaviour
     //the list changes when a villager is fired, hired, arrives or dies
     private void Update()
     {
+        if (!isShown)
+        {
+            return;
+        }
         List<AIAgent> current = WorkerManager.GetInstance().mWorkers[(int)mJob];
         bool changed = current.Count != mShown.Count;
         for (int i = 0; !changed && i < current.Count; i++)
