@@ -15,7 +15,6 @@ public class SaveLoadUtility : MonoBehaviour
     public SaveIndicator saveIndicator;
 
     SaveSlots currentSlot;
-    WorldTileSaveData homeData;
     int lastSavedDay = -1;
 
     void Awake()
@@ -74,23 +73,7 @@ public class SaveLoadUtility : MonoBehaviour
     public SaveSlotData GetCurrentSlotData()
     {
         LoadAll();
-        SaveSlotData data = saveSlot[(int)currentSlot];
-        if (data != null)
-        {
-            homeData = data.GetHomeData();
-        }
-        return data;
-    }
-
-    // the home city of the game being played: the loaded slot's, or a new one
-    public WorldTileSaveData GetHomeData()
-    {
-        if (homeData == null)
-        {
-            homeData = new WorldTileSaveData();
-            homeData.cityName = "";
-        }
-        return homeData;
+        return saveSlot[(int)currentSlot];
     }
 
     public void DeleteSlot(SaveSlots slot)
@@ -106,7 +89,7 @@ public class SaveLoadUtility : MonoBehaviour
 
         data.gameDays = gc.GetDay();
         data.lastPlayed = DateTime.Now.ToString("yyyy-MM-dd HH:mm");
-        data.homeData = GetHomeData();
+        data.homeData = gc.homeData;
 
         data.chunkWidth = ground.mapChunks.GetLength(0);
         data.chunkHeight = ground.mapChunks.GetLength(1);

@@ -33,4 +33,33 @@ public class SavedBuildingData
     // SpawnTitan.Initialize
     public int titanStatus;
     public int spawnProgress;
+
+    // after GroundObjectLocations.AddNewBuilding has placed the building: its parts take back their state
+    public void InitializeComponents(BuildingInstance building)
+    {
+        if (building.resourceStorage != null)
+        {
+            building.resourceStorage.Initialize(storedResources);
+        }
+        if (building.crafting != null)
+        {
+            building.crafting.Initialize(craftableItems, craftingData);
+        }
+        if (building.dock != null)
+        {
+            building.dock.Initialize(dockStoredResources, tradeCooldown);
+        }
+        if (building.production != null)
+        {
+            building.production.Initialize(productionAddedResources, nextRequiredResource, currentProduction, currentlyStored);
+        }
+        if (building.training != null)
+        {
+            building.training.Initialize(trainingAddedResources, currentTraining);
+        }
+        if (building.titan != null)
+        {
+            building.titan.Initialize(titanStatus, spawnProgress);
+        }
+    }
 }
