@@ -18,7 +18,7 @@ public class JobData : ScriptableObject
             return false;
         }
         JobDetails jobDetails = mJobsData[(int)job];
-        if (details.itemType == jobDetails.requiredItem)
+        if (jobDetails.requiredItem != ItemType.None && details.itemType == jobDetails.requiredItem)
         {
             return true;
         }
@@ -32,10 +32,10 @@ public class JobData : ScriptableObject
         return false;
     }
 
-    // a job is open once a finished building of the kind it works in stands
+    // a job is open once a finished building of the kind it works in stands; villagers arrive as builders
     public bool GetIsJobUnlocked(Jobs job)
     {
-        if (job == Jobs.Unemployed)
+        if (job == Jobs.Unemployed || job == Jobs.Builder)
         {
             return true;
         }

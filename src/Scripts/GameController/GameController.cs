@@ -94,6 +94,10 @@ public class GameController : MonoBehaviour
 
     void Start()
     {
+        if (characterManagerInstance.characterData == null)
+        {
+            characterManagerInstance.characterData = Resources.Load<CharacterData>("Data/Characters");
+        }
         SaveSlotData loaded = null;
         if (PlayerPrefs.GetInt(LoadingScreen.level) == 1)
         {
