@@ -164,9 +164,20 @@ public class GameController : MonoBehaviour
         foreach (SavedBuildingData saved in data.buildings)
         {
             BuildingDetails details = buildingData.GetBuildingData(saved.myType);
-            BuildingInstance instance = Instantiate(details.prefab, new Vector3(saved.x + 0.5f, 0.01f, saved.y + 0.5f), Quaternion.Euler(0, saved.rotation, 0));
+            BuildingInstance instance;
+            // a chunk's building already stands hidden in its chunk
+            if (details.buildOn == BuiltOn.MapChunk)
+            {
+                instance = groundObjectInstance.GetBuildingFromChunk(saved.myType);
+                instance.gameObject.SetActive(true);
+            }
+            else
+            {
+                instance = Instantiate(details.prefab, new Vector3(saved.x + 0.5f, 0.01f, saved.y + 0.5f), Quaternion.Euler(0, saved.rotation, 0));
+            }
             groundObjectInstance.AddNewBuilding(instance, saved.x, saved.y, details, saved.rotation, saved.currentHealth, saved.currentCompletion,
                 saved.currentLevel, saved.addedResources, true, saved.isPaused);
+            saved.InitializeComponents(instance);
         }
         groundObjectInstance.ResetPathFindingPreBake();
 
