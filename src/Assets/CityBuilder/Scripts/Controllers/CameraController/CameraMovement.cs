@@ -250,8 +250,6 @@ public class CameraMovement : MonoBehaviour
     //Mixture of Keyboard + Mouse Controls for Map Editor and Standalone
     void MouseKeyboardMovement(bool disableDrag)
     {
-        KeyboardDrag();
-
         if (!disableDrag)
         {
             EditorCameraDrag();
@@ -1061,7 +1059,7 @@ public class CameraMovement : MonoBehaviour
             currentZoom = 0;
         }
 
-        float targetVal = cam.orthographicSize = minZoom + ((maxZoom - minZoom) * currentZoom);
+        float targetVal = minZoom + ((maxZoom - minZoom) * currentZoom);
 
         float temp = 0;
 
