@@ -42,6 +42,14 @@ public class TradeManager : MonoBehaviour
         if (lastDay == -1)
         {
             lastDay = day;
+            if (PlayerPrefs.GetInt(LoadingScreen.level) == 1)
+            {
+                SaveSlotData loaded = SaveLoadUtility.GetInstance().GetCurrentSlotData();
+                if (loaded != null && loaded.tradeRoutes != null)
+                {
+                    Initialize(loaded.tradeRoutes);
+                }
+            }
         }
         else if (day != lastDay)
         {
@@ -64,6 +72,20 @@ public class TradeManager : MonoBehaviour
     {
         SailShip();
         TradersArrive(day);
+    }
+
+    //the routes of a saved game, and the islands they come from
+    public void Initialize(List<TradeRoute> loadedRoutes)
+    {
+        tradeRoutes = loadedRoutes;
+        reachedIslands.Clear();
+        foreach (TradeRoute route in tradeRoutes)
+        {
+            if (!reachedIslands.Contains(route.tile))
+            {
+                reachedIslands.Add(route.tile);
+            }
+        }
     }
 
     public void OpenTradeRoutes(WorldMapTile island)
@@ -190,8 +212,7 @@ public class TradeManager : MonoBehaviour
             landing = new Vector3(GroundObjectLocations.GetInstance().groundTiles.GetLength(0) - 1 + 0.5f, 0f, 26.5f);
         }
 
-        CharacterManager characterManager = GameController.GetInstance().characterManagerInstance;
-        ICharacterManager workerSide = WorkerManager.GetInstance();
+        //the crew come ashore as villagers without a job
         foreach (WorkerData data in ship.crew)
         {
             data.myJob = Jobs.Unemployed;
@@ -201,10 +222,7 @@ public class TradeManager : MonoBehaviour
             data.currentY = (int)landing.z;
             data.previousX = data.currentX;
             data.previousY = data.currentY;
-
-            AIAgent agent = characterManager.GetAgentInstance(landing, AgentType.Worker);
-            agent.OnSpawn(data, null, null, workerSide, false, characterManager.characterData.GetCharacterData(AgentType.Worker));
-            WorkerManager.GetInstance().mWorkers[(int)Jobs.Unemployed].Add(agent);
+            WorkerManager.GetInstance().AddWorker(data, null, null);
         }
 
         foreach (BuildingInstance building in GroundObjectLocations.GetInstance().GetCraftingBuilding())

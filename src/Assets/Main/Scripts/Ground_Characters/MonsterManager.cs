@@ -27,6 +27,7 @@ public class MonsterManager : MonoBehaviour, ICharacterManager
     bool enemyKilled;
     bool hadVillagers;
     bool isGameOver;
+    float buffTimer;
 
     void Awake()
     {
@@ -67,6 +68,14 @@ public class MonsterManager : MonoBehaviour, ICharacterManager
         }
 
         UpdateActiveAgentsList();
+
+        buffTimer += Time.deltaTime;
+        if (buffTimer >= 1f)
+        {
+            buffTimer -= 1f;
+            UpdateBuffs();
+        }
+
         UpdateVisibleWorkers();
         CheckActions();
         ExecuteActions();
