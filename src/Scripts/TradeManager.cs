@@ -146,7 +146,13 @@ public class TradeManager : MonoBehaviour
     void SailShip()
     {
         ShipOnExpedition ship = GameController.GetInstance().shipsOnTheSea;
-        if (ship == null || !ship.IsSailing())
+        if (ship == null || ship.shipType == Item.None)
+        {
+            return;
+        }
+
+        //no island was chosen on the world map by morning: the crew make for the nearest one not yet reached
+        if (!ship.IsSailing() && !SendShipTo(GetNearestIsland(ship.x, ship.y)))
         {
             return;
         }
@@ -174,6 +180,31 @@ public class TradeManager : MonoBehaviour
         {
             ShipReachesIsland(ship, routeData.GetIslandAt(ship.x, ship.y));
         }
+    }
+
+    //the nearest island not yet reached, or the nearest of all when every one is
+    WorldMapTile GetNearestIsland(int x, int y)
+    {
+        WorldMapTile nearest = WorldMapTile.Home;
+        int shortest = int.MaxValue;
+        bool nearestReached = true;
+        for (int i = 0; i < routeData.islandX.Length; i++)
+        {
+            WorldMapTile island = (WorldMapTile)i;
+            if (island == WorldMapTile.Home)
+            {
+                continue;
+            }
+            int distance = Mathf.Abs(routeData.islandX[i] - x) + Mathf.Abs(routeData.islandY[i] - y);
+            bool reached = IsIslandReached(island);
+            if ((nearestReached && !reached) || (reached == nearestReached && distance < shortest))
+            {
+                nearest = island;
+                shortest = distance;
+                nearestReached = reached;
+            }
+        }
+        return nearest;
     }
 
     void ShipReachesIsland(ShipOnExpedition ship, WorldMapTile island)
