@@ -56,6 +56,13 @@ public static class GameScenePrefabs
         return canvas;
     }
 
+    // A world-space canvas over a villager or a building: it turns to the camera and keeps its size on screen as the camera zooms.
+    static void FaceCamera(GameObject canvas)
+    {
+        canvas.AddComponent<CameraFacingBillboard>();
+        canvas.AddComponent<ScaleWithCameraZoom>();
+    }
+
     // The pictures of the villagers' portraits: enough of each for every look an outfit can have.
     public static ProfilePictureData ProfilePictures()
     {
@@ -116,6 +123,7 @@ public static class GameScenePrefabs
         agent.mySound.speechSoundPath = sounds + "Speech";
 
         Canvas canvas = WorldCanvas("AgentCanvas", agent.display.transform);
+        FaceCamera(canvas.gameObject);
         agent.myStats = go.AddComponent<WorkerStats>();
         agent.myStats.healthBar = Add<Slider>("HealthBar", canvas.transform);
         AgentCanvas mood = Add<AgentCanvas>("Mood", canvas.transform);
@@ -327,6 +335,7 @@ public static class GameScenePrefabs
     static BuildingCanvas BuildingCanvas(Transform parent)
     {
         Canvas canvas = WorldCanvas("BuildingCanvas", parent);
+        FaceCamera(canvas.gameObject);
         BuildingCanvas box = canvas.gameObject.AddComponent<BuildingCanvas>();
         box.indicator = Node("Indicator", canvas.transform).transform;
         box.healthBar = Add<Slider>("HealthBar", canvas.transform);
