@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,5 +26,33 @@ public abstract class Game : IDisposable
     protected static T Add<T>(string name) where T : Component
     {
         return new GameObject(name).AddComponent<T>();
+    }
+
+    // What the Player does: the build's scenes, then scene 0 on the player loop.
+    protected static void Start(int frames = 2)
+    {
+        GameScenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        Headless.RunFrames(frames);
+    }
+
+    // Finds an active object by its path of names, e.g. "Options/Back".
+    protected static GameObject Find(string path)
+    {
+        string[] names = path.Split('/');
+        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject))
+        {
+            Transform t = go.transform;
+            if (t.name != names[0]) continue;
+            for (int i = 1; i < names.Length && t != null; i++) t = t.Find(names[i]);
+            if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+        }
+        throw new Xunit.Sdk.XunitException("no active object at " + path);
+    }
+
+    protected static void Click(string path)
+    {
+        Find(path).GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+        Headless.RunFrame();
     }
 }
