@@ -36,6 +36,21 @@ public abstract class Game : IDisposable
         Headless.RunFrames(frames);
     }
 
+    // From the main menu with no save: Play, the intro, the loading screen, the intro cutscenes, the game.
+    protected static void NewGame()
+    {
+        Start();
+        Click("Menu/Play");
+        RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == GameScenes.NewGame, 400);
+        RunUntil(() => !GameObject.Find("Cutscenes"), 1000);
+    }
+
+    protected static void RunUntil(System.Func<bool> done, int maxFrames)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++) Headless.RunFrame();
+        Assert.True(done(), "not reached in " + maxFrames + " frames");
+    }
+
     // Finds an active object by its path of names, e.g. "Options/Back".
     protected static GameObject Find(string path)
     {

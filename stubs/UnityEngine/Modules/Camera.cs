@@ -8,20 +8,28 @@ namespace UnityEngine
         [SerializeField] private float fieldOfViewState = 60f;
         [SerializeField] private float nearClipPlaneState = 0.3f;
 
+        static readonly System.Collections.Generic.List<Camera> enabledCameras = new System.Collections.Generic.List<Camera>();
+
         // The first enabled camera, on an active object, tagged "MainCamera".
         public static Camera main
         {
             get
             {
-                foreach (Camera c in FindObjectsOfType<Camera>())
-                {
-                    if (c.CompareTag("MainCamera"))
-                    {
-                        return c;
-                    }
-                }
-                return null;
+                enabledCameras.RemoveAll(c => c == null);
+                return enabledCameras.Find(c => c.CompareTag("MainCamera"));
             }
+        }
+
+        internal override void Enable()
+        {
+            base.Enable();
+            enabledCameras.Add(this);
+        }
+
+        internal override void Disable()
+        {
+            base.Disable();
+            enabledCameras.Remove(this);
         }
 
         public bool orthographic
