@@ -140,6 +140,8 @@ namespace UnityEngine
             if (!behaviours.Contains(b)) behaviours.Add(b);
         }
 
+        internal static List<MonoBehaviour> Tracked() { return behaviours; }
+
         internal static IEnumerable<GameObject> AllGameObjects() { return gameObjects.Where(g => !g.destroyed).ToArray(); }
 
         internal static void QueueDestroy(Object obj, float delay)

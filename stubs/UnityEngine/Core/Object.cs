@@ -53,6 +53,12 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var found = new List<T>();
+            if (typeof(MonoBehaviour).IsAssignableFrom(typeof(T)))
+            {
+                // An active, enabled behaviour has had OnEnable, and so is one the player loop tracks.
+                foreach (MonoBehaviour b in Headless.Tracked()) if (b is T t && b.isActiveAndEnabled) found.Add(t);
+                return found.ToArray();
+            }
             foreach (GameObject go in Headless.AllGameObjects())
             {
                 if (!go.activeInHierarchy) continue;
