@@ -45,6 +45,14 @@ public abstract class Game : IDisposable
         RunUntil(() => !GameObject.Find("Cutscenes"), 1000);
     }
 
+    // The game scene straight away (scene 1 with no save in the slot: a new game without the intro).
+    protected static void Play()
+    {
+        GameScenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(GameScenes.Game);
+        Headless.RunFrames(2);
+    }
+
     protected static void RunUntil(System.Func<bool> done, int maxFrames)
     {
         for (int i = 0; i < maxFrames && !done(); i++) Headless.RunFrame();
