@@ -111,7 +111,8 @@ public class GameSceneHud
     {
         GameObject holder = Panel("BuildUI", root, true);
         BuildUI build = holder.AddComponent<BuildUI>();
-        build.mainMenuObj = mainBar.gameObject;
+        // the bar hides while a building is placed; MainBarUI beside it keeps running
+        build.mainMenuObj = mainBar.transform.Find("Buttons").gameObject;
         build.toShow = Panel("BuildingList", holder.transform, false);
         build.buttonParent = List("Buttons", build.toShow.transform).transform;
         build.showX = 0f;
