@@ -268,16 +268,16 @@ public class WorkerStats : MonoBehaviour
             AddSkillEffect(newSkill);
         }
         
+        currentStomachFill = maxStomachFill;
+        myEnergy = maxEnergy;
+        maxHealth = mData.health;//DEFAULT
+        myHealth = maxHealth;
+        
         if (SpeechBox != null)
         {
             SpeechBox.Init();
             StartCoroutine(showSpeechBox());
         }
-        
-        currentStomachFill = maxStomachFill;
-        myEnergy = maxEnergy;
-        maxHealth = mData.health;//DEFAULT
-        myHealth = maxHealth;
         
         float num2 = (float)maxHealth / 100f;
         healthBar.transform.localScale = new Vector3(num2, 1, 1);
