@@ -71,6 +71,7 @@ public static class GameScene
         GameSceneHud hud = GameSceneHud.Build(gc.camControls, audioListener, aimer, pictures);
         Wire(gc.camControls, "buildingPlacementUI", hud.placement);
         gc.sunMoonDisplay = hud.sunMoon;
+        gc.questDisplay = hud.quest;
 
         GameObject saveLoad = new GameObject("SaveLoadUtility");
         saveLoad.SetActive(false);

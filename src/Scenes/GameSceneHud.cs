@@ -13,6 +13,7 @@ public class GameSceneHud
     public MainBarUI mainBar;
     public BuildingPlacementUI placement;
     public SunMoonDisplay sunMoon;
+    public DisplayCurrentQuestText quest;
     public SaveIndicator saveIndicator;
     public GameObject gameOverPanel;
     public CursorMovement cursor;
@@ -647,7 +648,8 @@ public class GameSceneHud
         Button("Accept", city.go.transform, city.Accept);
 
         GameObject quest = Panel("CurrentQuest", root, true);
-        quest.AddComponent<DisplayCurrentQuestText>().questDisplay = Txt("Quest", quest.transform);
+        this.quest = quest.AddComponent<DisplayCurrentQuestText>();
+        this.quest.questDisplay = Txt("Quest", quest.transform);
 
         GameObject saveHolder = Panel("SaveIndicator", root, true);
         saveIndicator = saveHolder.AddComponent<SaveIndicator>();
@@ -695,7 +697,7 @@ public class GameSceneHud
         MainBarButton menuButton = mainBar.mainBarButtons[(int)MainBarOptions.Menu];
         menuButton.GetComponent<Button>().onClick.AddListener(() => menu.SetActive(mainBar.currentOption == MainBarOptions.Menu));
         MainBarButton resume = MainBarButton("Resume", menu.transform, MainBarOptions.None, cam);
-        resume.GetComponent<Button>().onClick.AddListener(() => menu.SetActive(false));
+        resume.GetComponent<Button>().onClick.AddListener(() => menu.SetActive(mainBar.currentOption == MainBarOptions.Menu));
         Button("Save", menu.transform, () => SaveLoadUtility.GetInstance().Save(GameController.GetInstance()));
 
         GameObject settingsPanel = Panel("Settings", menu.transform, true);

@@ -25,6 +25,7 @@ public class GameController : MonoBehaviour
     public CameraMovement camControls;
     public FloatingTextManager floatingTextManagerInstance;
     public SunMoonDisplay sunMoonDisplay;
+    public DisplayCurrentQuestText questDisplay;
     public Rain rain;
     public Snow snow;
     public FogMist fog;
@@ -266,6 +267,7 @@ public class GameController : MonoBehaviour
         groundObjectInstance.UITick(dayNightControllerInstance.currentPhase);
         MainBarUI.GetInstance().Tick(GetDay());
         Messages.GetInstance().Tick();
+        questDisplay.ShowCurrentQuest(LocalizationController.GetInstance().currentLanguageData.GetLocalizedMainQuestName((MainQuestTexts)questStatus));
     }
 
     void OnPhaseChange(DayPhase phase)
