@@ -35,7 +35,12 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        Keyframe[] m_Keys;
+        [SerializeField] Keyframe[] m_Keys;
+
+        // as in Unity, a curve is serialized with its keys: Instantiate copies it
+        public AnimationCurve() : this(new Keyframe[0])
+        {
+        }
 
         public AnimationCurve(params Keyframe[] keys)
         {
