@@ -198,7 +198,8 @@ public static class GameScene
         gc.musicPlayerInstance.Era2 = "event:/Music/Era2";
         gc.musicPlayerInstance.Era3 = "event:/Music/Era3";
         gc.musicPlayerInstance.EraBattle = "event:/Music/Battle";
-        gc.musicPlayerInstance.fadeCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        // the music's volume over the day: it fades in at dawn and out at the end of the night
+        gc.musicPlayerInstance.fadeCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.05f, 1f), new Keyframe(0.95f, 1f), new Keyframe(1f, 0f));
         gc.ambienceInstance = Add<DayNightMusic>("DayNightMusic", parent);
         gc.ambienceInstance.SoundTrackEvent = "event:/Ambience/DayNight";
     }
@@ -232,6 +233,8 @@ public static class GameScene
         movement.maxYpos = MapLength;
         movement.destinationPosition = Node("Destination", rig.transform);
         Wire(movement, "arrowObject", SpriteNode("Arrow", rig.transform).gameObject);
+        // a trigger held fully zooms across the range in about a second
+        Wire(movement, "triggerFilter", 1f);
         gc.camControls = movement;
         return rig;
     }
