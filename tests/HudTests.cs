@@ -160,6 +160,8 @@ public class HudTests : Game
     public void TimeRunsPausedNormalOrFastByButtonAndBySpace()
     {
         Open();
+        Assert.Equal(Texts.GetLocalizedMenuName(MenuTexts.DAY).Replace("<DAYS>", "1"), Find("HUD/SunMoonDisplay/Day").GetComponent<Text>().text);
+        float circle = Find("HUD/SunMoonDisplay/TimeCircle").GetComponent<Image>().fillAmount;
         Click("HUD/TimeControlUI/Fast");
         Assert.Equal(2f, Time.timeScale);
         Assert.True(Shown("TimeControlUI/Fast/Selected"));
@@ -167,6 +169,7 @@ public class HudTests : Game
         Click("HUD/TimeControlUI/Pause");
         Assert.Equal(0f, Time.timeScale);
         float day = GameController.GetInstance().dayNightControllerInstance.currentCycleTime;
+        Assert.True(Find("HUD/SunMoonDisplay/TimeCircle").GetComponent<Image>().fillAmount > circle);
         Headless.RunFrames(10);
         Assert.Equal(day, GameController.GetInstance().dayNightControllerInstance.currentCycleTime);
         Key(KeyCode.Space);
