@@ -1,0 +1,149 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ThreatTests : Game
+{
+    static WorkerManager Workers => WorkerManager.GetInstance();
+    static MonsterManager Monsters => MonsterManager.GetInstance();
+    static AnimalManager Animals => AnimalManager.GetInstance();
+    readonly List<string> popups = new List<string>();
+
+    // Frames of game time, the messages' pop-ups closed with OK as the player would.
+    void Until(System.Func<bool> done, int maxFrames)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++)
+        {
+            Headless.RunFrame();
+            if (Messages.GetInstance().go.activeSelf)
+            {
+                popups.Add(Messages.GetInstance().popupText.text);
+                Click("HUD/Messages/Popup/OK");
+            }
+        }
+        Assert.True(done(), "not reached in " + maxFrames + " frames");
+    }
+
+    // The clock moved on to a part of a day; the phase changes on the next frame.
+    static void Clock(int day, float part)
+    {
+        DayNightController clock = GameController.GetInstance().dayNightControllerInstance;
+        clock.currentDay = day;
+        clock.currentCycleTime = part * clock.cycleLength;
+    }
+
+    // The log of messages and the speech over the villagers' heads.
+    string Said()
+    {
+        return string.Join("\n", Object.FindObjectOfType<NotificationsUI>().GetComponentsInChildren<Text>(true).Where(t => t.name == "Message").Select(t => t.text)) + "\n" + string.Join("\n", popups);
+    }
+
+    static AIAgent Hire(Jobs job, BuildingInstance building = null)
+    {
+        AIAgent agent = Workers.GetAllWorkersOfType(Jobs.Builder)[0];
+        Workers.ChangeJob(agent, Jobs.Builder, job, building);
+        return agent;
+    }
+
+    static BuildingInstance Place(Building type)
+    {
+        GroundObjectLocations ground = GroundObjectLocations.GetInstance();
+        BuildingDetails details = GameController.GetInstance().buildingData.GetBuildingData(type);
+        Vector3 start = MapDefinition.GetInstance().GetStartPosition();
+        for (int r = 2; r < 30; r++)
+            for (int dx = -r; dx <= r; dx++)
+                for (int dz = -r; dz <= r; dz++)
+                {
+                    int x = (int)start.x + dx, z = (int)start.z + dz;
+                    bool free = true;
+                    for (int i = x - 1; i < x + details.xSize + 1; i++)
+                        for (int j = z - 1; j < z + details.ySize + 1; j++)
+                            free &= ground.isGround(i, j) && ground.isTileUnLocked(i, j) && !ground.isTileOccupied(i, j);
+                    if (!free) continue;
+                    BuildingInstance b = Object.Instantiate(details.prefab, new Vector3(x + 0.5f, 0.01f, z + 0.5f), Quaternion.identity);
+                    ground.AddNewBuilding(b, x, z, details, 0, details.GetMaxHealth(), details.labourRequiredToBuild, 0, new[] { details.quantity1, details.quantity2, details.quantity3 });
+                    return b;
+                }
+        throw new Xunit.Sdk.XunitException("no room for " + type);
+    }
+
+    // A village with its bonfire named and a storehouse of wood and food.
+    ResourceStorageBuilding Village(int seed)
+    {
+        Random.InitState(seed);
+        Play();
+        Place(Building.Bonfire);
+        Until(() => CityNameMessage.GetInstance().go.activeSelf, 100);
+        Click("HUD/CityNameMessage/Popup/Accept");
+        MainBarUI.GetInstance().tutorial.HideMessage();
+        ResourceStorageBuilding store = Place(Building.Storehouse).resourceStorage;
+        store.AddResouceAndGetRemaining(Resource.Wood, 20);
+        store.AddResouceAndGetRemaining(Resource.Food, 10);
+        Time.timeScale = 5;
+        return store;
+    }
+
+    [Fact]
+    public void DeerAndBoarComeEachDayGrazeFleeOrFightBackAndLeaveCorpses()
+    {
+        Random.InitState(1);
+        Play();
+        Time.timeScale = 5;
+        Until(() => Animals.roamingAnimals.Count > 0, 100);
+        AIAgent deer = Animals.roamingAnimals[0];
+        Assert.Equal(AgentType.Deer, deer.myType);
+        Until(() => deer.currentActionType == GoapActions.Graze && deer.isExecutingAction, 200);
+
+        AIAgent hunter = Hire(Jobs.Hunter);
+        Until(() => deer.currentActionType == GoapActions.Flee, 600);
+        Assert.True(deer.myStats.myHealth < deer.myStats.maxHealth);
+        Until(() => Animals.roamingAnimals.Count == 0, 600);
+        Assert.False(deer.gameObject.activeSelf);
+        Until(() => hunter.currentActionType != GoapActions.ChaseAndAttack, 300);
+
+        Clock(1, 0.499f);
+        Until(() => GameController.GetInstance().dayNightControllerInstance.currentPhase == DayPhase.Dusk, 10);
+        Clock(1, 0.999f);
+        Until(() => Animals.roamingAnimals.Count > 0, 200);
+        Assert.Equal(2, GameController.GetInstance().GetDay());
+        AIAgent boar = Animals.roamingAnimals[0];
+        Assert.Equal(AgentType.Boar, boar.myType);
+        Until(() => boar.currentActionType == GoapActions.ChaseAndAttack, 1000);
+        Until(() => Animals.corpse.Contains(boar), 1500);
+        Assert.True(hunter.myStats.myHealth < hunter.myStats.maxHealth);
+        Assert.True(boar.myInventory.GetResourceQuantity() > 0);
+    }
+
+    [Fact]
+    public void ThievesStealAndMonstersPillageAndAttackBuildingsThenRetreat()
+    {
+        ResourceStorageBuilding store = Village(1);
+        Clock(3, 0.499f);
+        Until(() => Monsters.attackingMonsters.Count > 0, 100);
+        AIAgent thief = Monsters.attackingMonsters[0];
+        Assert.Equal(AgentType.Thief, thief.myType);
+        Until(() => thief.myInventory.GetResourceQuantity() > 0, 1000);
+        Assert.Equal(Resource.Wood, thief.myInventory.carriedType);
+        Assert.Equal(30 - thief.myInventory.GetResourceQuantity(), store.GetTotalStoredResources());
+        Until(() => !Monsters.attackingMonsters.Contains(thief), 1000);
+        Assert.False(thief.gameObject.activeSelf);
+
+        Clock(3, 0.599f);
+        Until(() => Monsters.attackingMonsters.Count > 0, 100);
+        AIAgent raider = Monsters.attackingMonsters[0];
+        Assert.Equal(AgentType.Raider, raider.myType);
+        int stored = store.GetTotalStoredResources();
+        Until(() => store.GetTotalStoredResources() < stored, 1500);
+        Until(() => raider.currentActionType == GoapActions.AttackBuilding, 1500);
+        Until(() => !GroundObjectLocations.GetInstance().buildingInstances.Contains(store.GetBuilding()), 1500);
+        string said = Said();
+        Assert.Contains("We are under attack", said);
+        Assert.Contains("The monsters are pillaging our stores!", said);
+        Assert.Contains("The monsters are attacking our", said);
+        Clock(3, 0.999f);
+        Until(() => Monsters.attackingMonsters.Count == 0, 1500);
+        Assert.False(raider.gameObject.activeSelf);
+    }
+}
