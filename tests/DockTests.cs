@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,9 +7,10 @@ using Xunit;
 public class DockTests : Game
 {
     // A building finished where it stands, placed as the game places it.
-    // The game scene, once the HUD has settled (its panels slide away as it starts).
+    // The game scene, with the achievements' service the menu leaves behind, once the HUD has settled.
     static void PlayGame()
     {
+        Add<GameCenter>("GameCenter");
         Play();
         Headless.RunFrames(15);
     }
@@ -70,17 +72,100 @@ public class DockTests : Game
         Assert.True(dock.dock.trandingShipInstance.gameObject.activeSelf);
 
         // the ship is in: no trade until it has gone
-        Time.timeScale = 10f;
-        Headless.RunFrames(30);
+        Time.timeScale = 40f;
+        Headless.RunFrames(5);
         Assert.True(dock.dock.tradeCooldown > 0);
         Assert.True(Get<Slider>("BuildingDetailsUI/Constructed/TradeUI/Progress").value > 0f);
         Assert.False(Get<Button>(Trades + "TradeButton/Trade").interactable);
         Click(Trades + "TradeButton/Trade");
         Assert.Equal(15, Stored(Resource.Wood));
 
-        RunUntil(() => dock.dock.tradeCooldown == 0, 400);
+        RunUntil(() => dock.dock.tradeCooldown == 0, 60);
         Headless.RunFrame();
         Assert.False(dock.dock.trandingShipInstance.gameObject.activeSelf);
         Assert.True(Get<Button>(Trades + "TradeButton/Trade").interactable);
+    }
+
+    // The clock jumps to the end of the day: the next morning comes on the player loop. The popups of the
+    // morning are read and closed with OK.
+    static void NextMorning(List<string> popups)
+    {
+        DayNightController clock = GameController.GetInstance().dayNightControllerInstance;
+        int day = clock.GetDay();
+        clock.currentCycleTime = clock.cycleLength - 0.01f;
+        RunUntil(() => clock.GetDay() > day, 5);
+        for (int i = 0; i < 10; i++)
+        {
+            Headless.RunFrame();
+            if (Messages.GetInstance().go.activeSelf)
+            {
+                popups.Add(Messages.GetInstance().popupText.text);
+                Click("Messages/Popup/OK");
+            }
+        }
+    }
+
+    const string Expedition = "BuildingDetailsUI/Constructed/ExpeditionUI/";
+
+    [Fact]
+    public void AShipFromTheShipyardSailsWithTheDocksCrewAndFoodAndComesBack()
+    {
+        PlayGame();
+        Built(Building.Storehouse, 20, 40);
+        Built(Building.Treasury, 24, 40);
+        BuildingInstance shipyard = Built(Building.Shipyard, 20, 30);
+        shipyard.crafting.AddItem(Item.Raft);
+        BuildingInstance dock = Built(Building.Trading_Dock, 1, 40);
+        GroundObjectLocations.GetInstance().AddResource(Resource.Food, 20);
+        int villagers = WorkerManager.GetInstance().GetTotalWorkers();
+
+        // a villager joins the dock's crew
+        OpenDock(dock, "Workers");
+        Click("BuildingDetailsUI/Constructed/BuildingWorkersUI/Workers/Slot1");
+        Click("BuildingDetailsUI/Constructed/BuildingWorkersUI/AddWorker/Unassigned/UnassignedWorker(Clone)");
+        Assert.Equal(1, dock.GetWorkerCount());
+
+        Click("BuildingDetailsUI/Constructed/Tabs/Expedition");
+        Assert.Equal("NO SHIP SELECTED (1)", Get<Text>(Expedition + "Expedition/Ship").text);
+        Click(Expedition + "Expedition/SelectShip");
+        Click(Expedition + "SelectShip/Ships/ShipButton(Clone)");
+        Assert.Equal("0 / 10", Get<Text>(Expedition + "Expedition/CargoText").text);
+        Assert.False(Find(Expedition + "Expedition").transform.Find("Launch").gameObject.activeSelf);
+        for (int i = 0; i < 8; i++)
+        {
+            Click(Expedition + "Expedition/AddFood/Plus");
+        }
+        Assert.Equal("8 / 10", Get<Text>(Expedition + "Expedition/CargoText").text);
+        Assert.Equal(12, Stored(Resource.Food));
+
+        Click(Expedition + "Expedition/Launch");
+        ShipOnExpedition ship = GameController.GetInstance().shipsOnTheSea;
+        Assert.Equal(Item.Raft, ship.shipType);
+        Assert.Equal(8, ship.cargo);
+        Assert.Single(ship.crew);
+        Assert.Equal(villagers - 1, WorkerManager.GetInstance().GetTotalWorkers());
+        Assert.Equal(0, shipyard.crafting.itemsUnderConstruction[shipyard.crafting.craftableItems.IndexOf(Item.Raft)].currentQuantity);
+        Assert.Equal("Raft", Get<Text>(Expedition + "SentShip/ShipName").text);
+
+        // with no island chosen the crew make for the nearest, Ithor, and come home with its Sun Stone
+        List<string> popups = new List<string>();
+        NextMorning(popups);
+        Assert.True(ship.IsSailing());
+        // the panel, closed and opened again, shows the ship at sea
+        ClickOn(dock.SpeechBox.indicator.gameObject);
+        Headless.RunFrames(12);
+        OpenDock(dock, "Expedition");
+        Assert.Equal("3 days", Get<Text>(Expedition + "SentShip/DestinationDays").text);
+        Assert.Equal("Food for 7 days", Get<Text>(Expedition + "SentShip/Days").text);
+        for (int day = 0; day < 12 && GameController.GetInstance().shipsOnTheSea != null; day++)
+        {
+            NextMorning(popups);
+        }
+        Assert.Null(GameController.GetInstance().shipsOnTheSea);
+        Assert.Equal(new[] { "Our ship reached its destination.", "We received the mythical Sun Stone at the Trading Dock!" }, popups);
+        Assert.True(TradeManager.GetInstance().IsIslandReached(WorldMapTile.Ithor));
+        Assert.Equal(villagers, WorkerManager.GetInstance().GetTotalWorkers());
+        Assert.Equal(1, Stored(Resource.SunStone));
+        Assert.Equal(MainQuest.TradeReceived, GameController.GetInstance().questStatus);
     }
 }
