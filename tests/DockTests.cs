@@ -168,4 +168,49 @@ public class DockTests : Game
         Assert.Equal(1, Stored(Resource.SunStone));
         Assert.Equal(MainQuest.TradeReceived, GameController.GetInstance().questStatus);
     }
+
+    // A raft with its food, launched from the dock by the game's own calls.
+    static ShipOnExpedition Launched(BuildingInstance dock)
+    {
+        dock.dock.SetShip(Item.Raft);
+        dock.dock.UpdateAddedResource(10);
+        dock.dock.StartExpedition();
+        return GameController.GetInstance().shipsOnTheSea;
+    }
+
+    const string Map = Expedition + "SentShip/WorldMap/";
+
+    [Fact]
+    public void AnIslandChosenOnTheWorldMapShowsItsDataAndBecomesTheShipsCourse()
+    {
+        PlayGame();
+        BuildingInstance dock = Built(Building.Trading_Dock, 1, 40);
+        ShipOnExpedition ship = Launched(dock);
+        OpenDock(dock, "Expedition");
+        Assert.False(Find(Map + "Stygai").transform.parent.Find("IslandInfo").gameObject.activeSelf);
+
+        Click(Map + "Stygai/Canvas");
+        Assert.Equal("Stygai", Get<Text>(Map + "IslandInfo/Name").text);
+        Assert.Equal("An island ruled by stern priests.", Get<Text>(Map + "IslandInfo/Description").text);
+        Assert.Same(GameController.GetInstance().islandData.GetIslandData(WorldMapTile.Stygai).image, Get<Image>(Map + "IslandInfo/Image").sprite);
+
+        // the morning after, the ship sails for Stygai rather than the nearest island
+        NextMorning(new List<string>());
+        Tile destination = ship.shipPath[0];
+        Assert.Equal((22, 29), (destination.x, destination.y));
+        Assert.Equal(6, ship.shipPath.Count);
+    }
+
+    [Fact]
+    public void TheShipAtSeaSailsOnTheWorldMap()
+    {
+        PlayGame();
+        BuildingInstance dock = Built(Building.Trading_Dock, 1, 40);
+        Launched(dock);
+        OpenDock(dock, "Expedition");
+        Transform boat = Find(Map + "Ship").transform;
+        float x = boat.position.x;
+        Headless.RunFrames(30);
+        Assert.Equal(x + 1f, boat.position.x, 2);
+    }
 }

@@ -601,6 +601,26 @@ public class GameSceneHud
         sent.days = Txt("Days", sent.transform);
         sent.destinationDays = Txt("DestinationDays", sent.transform);
         ui.sentShipPanel = sent;
+
+        // the world map of the ship at sea: the ship sails on it, and an island chosen there is its next course
+        Transform map = Panel("WorldMap", sent.transform, true).transform;
+        Img("Ship", map).gameObject.AddComponent<BoatMovement>();
+        GameObject info = Panel("IslandInfo", map, false);
+        Text islandName = Txt("Name", info.transform);
+        Text islandDescription = Txt("Description", info.transform);
+        Image islandImage = Img("Image", info.transform);
+        for (int i = 1; i < System.Enum.GetNames(typeof(WorldMapTile)).Length; i++)
+        {
+            WorldMapIsland island = Add<WorldMapIsland>(((WorldMapTile)i).ToString(), map);
+            island.tile = (WorldMapTile)i;
+            island.infoPanel = info;
+            island.islandName = islandName;
+            island.islandDescription = islandDescription;
+            island.islandImage = islandImage;
+            Button select = Button("Canvas", island.transform, null);
+            island.canvas = select.gameObject.AddComponent<IslandCanvas>();
+            select.onClick.AddListener(island.canvas.OnClick);
+        }
         return ui;
     }
 
