@@ -15,8 +15,8 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
     public int maxArrivalsPerDay = 2;
     public int titanLevel = 20;
 
-    //needs: the stomach empties and the energy drops once every needsInterval seconds
-    public float needsInterval = 30f;
+    //needs: the stomach empties and the energy drops once every needsInterval seconds (a full stomach lasts a day)
+    public float needsInterval = 120f;
     public int starvationDamage = 20;
 
     static WorkerManager mInstance;
