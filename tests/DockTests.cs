@@ -169,6 +169,21 @@ public class DockTests : Game
         Assert.Equal(MainQuest.TradeReceived, GameController.GetInstance().questStatus);
     }
 
+    [Fact]
+    public void ATraderComesToTheDockEachMorningAndLeavesAtDusk()
+    {
+        PlayGame();
+        BuildingInstance dock = Built(Building.Trading_Dock, 1, 40);
+        Assert.False(dock.dock.isTraderPresent);
+        NextMorning(new List<string>());
+        Assert.True(dock.dock.isTraderPresent);
+
+        DayNightController clock = GameController.GetInstance().dayNightControllerInstance;
+        clock.currentCycleTime = clock.duskStart * clock.cycleLength - 0.01f;
+        Headless.RunFrames(3);
+        Assert.False(dock.dock.isTraderPresent);
+    }
+
     // A raft with its food, launched from the dock by the game's own calls.
     static ShipOnExpedition Launched(BuildingInstance dock)
     {
@@ -212,5 +227,27 @@ public class DockTests : Game
         float x = boat.position.x;
         Headless.RunFrames(30);
         Assert.Equal(x + 1f, boat.position.x, 2);
+    }
+
+    [Fact]
+    public void AShipWhoseFoodRunsOutIsLostWithItsCrew()
+    {
+        PlayGame();
+        BuildingInstance dock = Built(Building.Trading_Dock, 1, 40);
+        int villagers = WorkerManager.GetInstance().GetTotalWorkers();
+        OpenDock(dock, "Workers");
+        Click("BuildingDetailsUI/Constructed/BuildingWorkersUI/Workers/Slot1");
+        Click("BuildingDetailsUI/Constructed/BuildingWorkersUI/AddWorker/Unassigned/UnassignedWorker(Clone)");
+        dock.dock.SetShip(Item.Raft);
+        dock.dock.UpdateAddedResource(1);
+        dock.dock.StartExpedition();
+
+        List<string> popups = new List<string>();
+        NextMorning(popups);
+        Assert.NotNull(GameController.GetInstance().shipsOnTheSea);
+        NextMorning(popups);
+        Assert.Null(GameController.GetInstance().shipsOnTheSea);
+        Assert.Equal(new[] { "Our ship was lost at sea." }, popups);
+        Assert.Equal(villagers - 1, WorkerManager.GetInstance().GetTotalWorkers());
     }
 }
