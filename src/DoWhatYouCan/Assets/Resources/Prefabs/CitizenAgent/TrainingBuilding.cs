@@ -89,7 +89,7 @@ public class TrainingBuilding : MonoBehaviour, IBuilding
     }
     public void DepositResource(Resource type, int quantity)
     {
-        if(requiredResources.requiredResource == type && requiredResources.addedQuantity < requiredResources.requiredQuantity && requiredResources.addedQuantity + quantity <= requiredResources.requiredQuantity)
+        if(requiredResources.requiredResource == type && requiredResources.addedQuantity < requiredResources.requiredQuantity)
         {
             requiredResources.addedQuantity += quantity;
         }
