@@ -162,6 +162,8 @@ public class GameController : MonoBehaviour
 
         groundObjectInstance.Initialize(data.mapChunks, data.chunkWidth, data.chunkHeight, data.groundTiles, data.tileWidth, data.tileHeight,
             data.areasUnlocked, data.isLootDropped, data.lootDropPosition, data.isLootSelected, data.lootContains);
+        // the flow fields are ready before the buildings mark them dirty, as in a new game
+        groundObjectInstance.ResetPathFindingPreBake();
         foreach (SavedBuildingData saved in data.buildings)
         {
             BuildingDetails details = buildingData.GetBuildingData(saved.myType);
@@ -180,7 +182,6 @@ public class GameController : MonoBehaviour
                 saved.currentLevel, saved.addedResources, true, saved.isPaused);
             saved.InitializeComponents(instance);
         }
-        groundObjectInstance.ResetPathFindingPreBake();
 
         int xSize = groundObjectInstance.groundTiles.GetLength(0);
         int ySize = groundObjectInstance.groundTiles.GetLength(1);
