@@ -84,7 +84,7 @@ public class SaveTests : Game
         Click("MainBar/Buttons/Menu");
         Click("GameMenu/Save");
         string lastPlayed = SaveLoadUtility.GetInstance().saveSlot[0].lastPlayed;
-        Assert.Equal(System.DateTime.Now.ToString("yyyy-MM-dd HH:mm"), lastPlayed);
+        Assert.InRange(System.DateTime.Now - System.DateTime.Parse(lastPlayed), System.TimeSpan.Zero, System.TimeSpan.FromMinutes(2));
 
         Headless.Reset();
         Start();
