@@ -146,4 +146,91 @@ public class ThreatTests : Game
         Until(() => Monsters.attackingMonsters.Count == 0, 1500);
         Assert.False(raider.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void GuardsPatrolAndFightTowerGuardsShootTheRestHideAndCheerWhenItIsOver()
+    {
+        Village(1);
+        AIAgent guard = Hire(Jobs.Guard);
+        Until(() => guard.currentActionType == GoapActions.Patrol, 300);
+        BuildingInstance tower = Place(Building.Guard_Tower);
+        AIAgent archer = Hire(Jobs.TowerGuard, tower);
+        archer.myInventory.AddItem(Item.BowAndArrow, archer);
+        archer.myStats.skillsLearned.AddRange(new[] { Skills.CritcalStrike, Skills.CripplingBlow });
+        Until(() => archer.currentActionType == GoapActions.GuardInTower, 300);
+        AIAgent villager = Workers.GetAllWorkersOfType(Jobs.Builder)[0];
+
+        Clock(3, 0.599f);
+        Until(() => Monsters.attackingMonsters.Count > 0, 100);
+        AIAgent raider = Monsters.attackingMonsters[0];
+        Until(() => villager.currentActionType == GoapActions.HideInTheWoods && !villager.GetIsVisible(), 600);
+        Until(() => archer.currentActionType == GoapActions.AttackFromTower, 600);
+        Until(() => raider.myStats.bleeding > 0, 1500);
+        Until(() => raider.waitingToRemove, 3000);
+        Until(() => Workers.mWorkers.SelectMany(l => l).Any(w => w.currentActionType == GoapActions.Cheer), 300);
+        Until(() => Said().Contains("We survived a monster attack!"), 300);
+        string said = Said();
+        Assert.True(said.Contains("Missed") || said.Contains("Critical") || said.Contains("Crippling"), said);
+
+        Clock(3, 0.999f);
+        Until(() => villager.GetIsVisible() && villager.currentActionType != GoapActions.HideInTheWoods, 600);
+    }
+
+    [Fact]
+    public void TheBodyOfABeatenThiefIsLootedBackIntoStorage()
+    {
+        ResourceStorageBuilding store = Village(1);
+        Hire(Jobs.Guard);
+        Clock(2, 0.499f);
+        Until(() => Monsters.attackingMonsters.Count > 0, 100);
+        AIAgent thief = Monsters.attackingMonsters[0];
+        Until(() => thief.myInventory.GetResourceQuantity() > 0, 1000);
+        Until(() => Monsters.corpse.Contains(thief), 1500);
+        Assert.Equal(20, store.GetTotalStoredResources());
+        Until(() => Workers.mWorkers.SelectMany(l => l).Any(w => w.currentActionType == GoapActions.LootCorpse), 300);
+        Until(() => !Monsters.corpse.Contains(thief), 1500);
+        Until(() => store.GetTotalStoredResources() == 30, 1500);
+        string said = Said();
+        Assert.Contains("A thief stole our valuable resources!", said);
+        Assert.Contains("A thief was beaten to death.", said);
+    }
+
+    [Fact]
+    public void ASpearIsThrownAndHitsBleed()
+    {
+        Random.InitState(1);
+        Play();
+        Time.timeScale = 5;
+        Until(() => Animals.roamingAnimals.Count > 0, 100);
+        AIAgent deer = Animals.roamingAnimals[0];
+        AIAgent hunter = Hire(Jobs.Hunter);
+        hunter.myInventory.AddItem(Item.Spear, hunter);
+        Assert.Equal(Item.Spear, hunter.myInventory.GetSlotItem(ItemSlots.RightHand));
+        Until(() => hunter.myInventory.spearComponent.gameObject.activeSelf, 600);
+        Until(() => deer.myStats.myHealth < deer.myStats.maxHealth, 300);
+        Assert.NotEmpty(BloodSplash.GetInstance().activeParticles);
+        Assert.Contains(new Vector2Int(deer.currentX, deer.currentY), BloodOnGround.GetInstance().bloodLocations);
+        Until(() => !hunter.myInventory.spearComponent.gameObject.activeSelf, 300);
+    }
+
+    [Fact]
+    public void AGuardDiesAndTheVillageIsLostWhenTheSlayerReachesIt()
+    {
+        Village(1);
+        AIAgent guard = Hire(Jobs.Guard);
+        Clock(3, 0.599f);
+        Until(() => guard.waitingToRemove, 3000);
+        Assert.DoesNotContain(guard, Workers.mWorkers.SelectMany(l => l));
+        Until(() => Said().Contains("We lost a worker"), 30);
+        Clock(3, 0.999f);
+        Until(() => Monsters.attackingMonsters.Count == 0, 1500);
+        Assert.False(GameUI.GetInstance().gameOverPanel.activeInHierarchy);
+
+        GameController.GetInstance().questStatus = MainQuest.KillSlayer;
+        Clock(4, 0.599f);
+        Until(() => Monsters.attackingMonsters.Any(m => m.myType == AgentType.Slayer), 100);
+        Until(() => GameUI.GetInstance().gameOverPanel.activeInHierarchy, 3000);
+        Assert.Equal(0f, Time.timeScale);
+    }
+
 }
