@@ -39,10 +39,16 @@ namespace UnityEngine
             for (Transform t = this; t != null; t = t.parentValue) if (t == other) return true;
             return false;
         }
+        // A name, or a path of names such as "Panel/Button".
         public Transform Find(string n)
         {
-            foreach (Transform c in children) if (c.name == n) return c;
-            return null;
+            Transform t = this;
+            foreach (string part in n.Split('/'))
+            {
+                t = t.children.Find(c => c.name == part);
+                if (t == null) return null;
+            }
+            return t;
         }
 
         public void SetParent(Transform p) { SetParent(p, true); }
