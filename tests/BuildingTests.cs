@@ -2,18 +2,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 // Buildings (issue 7): placing, construction, storage, homes, production, crafting, training, details, the titan.
 public class BuildingTests : Game
 {
-    readonly ITestOutputHelper output;
-
-    public BuildingTests(ITestOutputHelper outputArg)
-    {
-        output = outputArg;
-    }
-
     static GroundObjectLocations Ground => GroundObjectLocations.GetInstance();
 
     // The screen point over the middle of a tile, as the camera sees it now.
@@ -39,42 +31,36 @@ public class BuildingTests : Game
         Headless.RunFrame();
     }
 
-    static void ClickTile(Vector2Int tile)
+    // Presses the mouse over one tile and lets it go over another.
+    static void ClickTile(Vector2Int tile, Vector2Int? to = null)
     {
         PointAt(tile.x, tile.y);
         Headless.RunFrames(2);
         Input.PressMouseButton(0);
         Headless.RunFrame();
+        Vector2Int end = to ?? tile;
+        PointAt(end.x, end.y);
+        Headless.RunFrames(2);
         Input.ReleaseMouseButton(0);
         Headless.RunFrame();
     }
 
-    // The nearest tile to the start where a building of this size stands on free ground.
-    static Vector2Int FreeGround(int sizeX, int sizeZ, int skip = 0)
+    // The nearest place to the start where a building of this size stands on free tiles of a type.
+    static Vector2Int FreeGround(int sizeX, int sizeZ, int skip = 0, TileType type = TileType.Ground)
     {
         Vector3 start = MapDefinition.GetInstance().GetStartPosition();
-        for (int r = 2; r < 20; r++)
+        for (int r = 2; r < 30; r++)
             for (int x = (int)start.x - r; x <= (int)start.x + r; x++)
                 for (int z = (int)start.z - r; z <= (int)start.z + r; z++)
                 {
-                    bool free = Ground.isTileUnLocked(x, z);
+                    bool free = x >= 0 && Ground.isTileUnLocked(x, z);
                     bool[,] occupied = Ground.isTileOccupied(x, z, sizeX, sizeZ);
-                    for (int i = 0; i < sizeX; i++)
+                    for (int i = 0; i < sizeX && free; i++)
                         for (int j = 0; j < sizeZ; j++)
-                            free &= x + i < Ground.groundTiles.GetLength(0) && Ground.isGround(x + i, z + j) && !occupied[i, j];
+                            free &= x + i < Ground.groundTiles.GetLength(0) && Ground.groundTiles[x + i, z + j] == type && !occupied[i, j];
                     if (free && skip-- == 0) return new Vector2Int(x, z);
                 }
-        throw new Xunit.Sdk.XunitException("no free ground");
-    }
-
-    static Vector2Int TileOf(TileType type)
-    {
-        Vector3 start = MapDefinition.GetInstance().GetStartPosition();
-        for (int r = 1; r < 30; r++)
-            for (int x = (int)start.x - r; x <= (int)start.x + r; x++)
-                for (int z = (int)start.z - r; z <= (int)start.z + r; z++)
-                    if (x >= 0 && x < Ground.groundTiles.GetLength(0) && Ground.groundTiles[x, z] == type) return new Vector2Int(x, z);
-        throw new Xunit.Sdk.XunitException("no " + type);
+        throw new Xunit.Sdk.XunitException("no free " + type);
     }
 
     static BuildingPlacementUI Placement => BuildUI.GetInstance().placementUI;
@@ -100,7 +86,7 @@ public class BuildingTests : Game
 
         ChooseToBuild(Building.Bonfire);
         Assert.NotNull(Placement.ghostBuilding);
-        Vector2Int tree = TileOf(TileType.Tree);
+        Vector2Int tree = FreeGround(1, 1, 0, TileType.Tree);
         PointAt(tree.x, tree.y);
         Headless.RunFrames(3);
         Assert.Equal(Placement.buildDisabledColor, Placement.potentialRoadsHighlightInstances[0].color);
@@ -131,13 +117,36 @@ public class BuildingTests : Game
         Assert.True(BuildUI.GetInstance().buttons[(int)Building.Hut].gameObject.activeSelf);
     }
 
-    // A finished building on free ground near the start, as a loaded game puts it back.
-    static BuildingInstance Built(Building type, int skip = 0)
+    [Fact]
+    public void ARoadFollowsThePathItIsDraggedAlongAndABridgeGoesOverTheRiver()
     {
-        BuildingDetails details = GameController.GetInstance().buildingData.GetBuildingData(type);
-        Vector2Int t = FreeGround(details.xSize, details.ySize, skip);
-        BuildingInstance building = Object.Instantiate(details.prefab, new Vector3(t.x + 0.5f, 0.01f, t.y + 0.5f), Quaternion.identity);
-        Ground.AddNewBuilding(building, t.x, t.y, details, 0, details.GetMaxHealth(), details.labourRequiredToBuild, 0, null, true);
+        Play();
+        Headless.RunFrames(100);
+        ChooseToBuild(Building.Road);
+        Vector2Int from = FreeGround(1, 1), to = FreeGround(1, 1, 40);
+        ClickTile(from, to);
+        Assert.Equal(Building.Road, Ground.GetBuildingAtLocation(from.x, from.y).myType);
+        Assert.Equal(Building.Road, Ground.GetBuildingAtLocation(to.x, to.y).myType);
+        Assert.True(Ground.GetNumberOfBuildingsOfType(Building.Road, false) > Mathf.Max(Mathf.Abs(to.x - from.x), Mathf.Abs(to.y - from.y)));
+
+        Built(Building.Bonfire);
+        NameTheCity();
+        ChooseToBuild(Building.Bridge);
+        Assert.False(Placement.rotateLeftButton.activeSelf);
+        ClickTile(FreeGround(1, 2));
+        Assert.Equal(0, Ground.GetNumberOfBuildingsOfType(Building.Bridge, false));
+        Vector2Int river = FreeGround(1, 2, 0, TileType.River);
+        ClickTile(river);
+        Assert.Equal(Building.Bridge, Ground.GetBuildingAtLocation(river.x, river.y + 1).myType);
+    }
+
+    // A building on free ground near the start, finished as a loaded game puts it back, or a site to build.
+    static BuildingInstance Built(Building type, int skip = 0, bool finished = true)
+    {
+        BuildingDetails d = GameController.GetInstance().buildingData.GetBuildingData(type);
+        Vector2Int t = FreeGround(d.xSize, d.ySize, skip);
+        BuildingInstance building = Object.Instantiate(d.prefab, new Vector3(t.x + 0.5f, 0.01f, t.y + 0.5f), Quaternion.identity);
+        Ground.AddNewBuilding(building, t.x, t.y, d, 0, d.GetMaxHealth(), finished ? d.labourRequiredToBuild : 0, 0, null, finished);
         Ground.ResetPathFindingPreBake();
         return building;
     }
@@ -145,6 +154,7 @@ public class BuildingTests : Game
     // Clicks the building's marker: its details open.
     static BuildingDetailsUI Select(BuildingInstance building)
     {
+        Headless.RunFrames(30);
         Press(building.SpeechBox.indicator);
         Headless.RunFrames(3);
         return MainBarUI.GetInstance().buildingDetails;
@@ -188,8 +198,8 @@ public class BuildingTests : Game
         RunUntil(() => bonfire.HasEnoughResourcesToStartConstruction(), 3000);
         Headless.RunFrame();
         Assert.Equal("Wood : 5 / 5", ui.requiredResources[0].text);
-        RunUntil(() => bonfire.currentCompletion > 0, 1000);
-        Assert.Equal(bonfire.currentCompletion, ui.construction.value);
+        RunUntil(() => ui.construction.value > 0, 1000);
+        Assert.Equal(bonfire.GetCompletionFinalValue(), ui.construction.maxValue);
         RunUntil(() => bonfire.IsConstructionComplete(), 2000);
         Headless.RunFrames(30);
         Assert.True(Find("BuildingDetailsUI/Constructed").activeSelf);
@@ -212,14 +222,11 @@ public class BuildingTests : Game
         Headless.RunFrames(30);
         BuildingDetailsUI details = Select(store);
         Assert.True(details.storageUI.gameObject.activeInHierarchy);
-        output.WriteLine(details.storageUI.storedResourcesName.text);
+        Assert.Contains("Wood : 30", details.storageUI.storedResourcesName.text);
         Assert.Equal(100, details.storageUI.storageCapacity.value);
 
         // a hut to build: the builders take the wood out of the store
-        BuildingDetails hutDetails = GameController.GetInstance().buildingData.GetBuildingData(Building.Hut);
-        Vector2Int t = FreeGround(2, 2);
-        BuildingInstance hut = Object.Instantiate(hutDetails.prefab, new Vector3(t.x + 0.5f, 0.01f, t.y + 0.5f), Quaternion.identity);
-        Ground.AddNewBuilding(hut, t.x, t.y, hutDetails, 0, hutDetails.GetMaxHealth());
+        BuildingInstance hut = Built(Building.Hut, 0, false);
         Time.timeScale = 4f;
         RunUntil(() => hut.HasEnoughResourcesToStartConstruction(), 3000);
         RunUntil(() => storage.GetQuantityOfResouce(Resource.Wood) == 20, 2000);
@@ -256,12 +263,173 @@ public class BuildingTests : Game
         NameTheCity();
         DayNightController clock = GameController.GetInstance().dayNightControllerInstance;
         clock.currentCycleTime = clock.nightStart * clock.cycleLength + 1f;
-        for (int i = 0; i < 10; i++)
-        {
-            Headless.RunFrames(100);
-            output.WriteLine(clock.currentPhase + " " + sleeper.currentActionType + " " + sleeper.isExecutingAction + " " + sleeper.myStats.currentStomachFill);
-        }
         RunUntil(() => hut.levels[0].usageParticles[0].isPlaying, 3000);
     }
 
+    static void Employ(BuildingInstance building, Jobs job, int i = 0)
+    {
+        WorkerManager.GetInstance().ChangeJob(Villager(i), Jobs.Builder, job, building);
+    }
+
+    [Fact]
+    public void ABrickyardTurnsWoodAndWorkIntoBricksThatAreCarriedToTheStore()
+    {
+        Play();
+        Built(Building.Storehouse);
+        Ground.AddResource(Resource.Wood, 20);
+        BuildingInstance brickyard = Built(Building.Brickyard);
+        Employ(brickyard, Jobs.Brickmaker);
+        BuildingDetailsUI details = Select(brickyard);
+        Click("BuildingDetailsUI/Constructed/Tabs/Production");
+        Assert.True(details.productionUI.gameObject.activeInHierarchy);
+        Time.timeScale = 4f;
+        RunUntil(() => brickyard.production.currentCompletion > 0, 3000);
+        Assert.True(Ground.GetTotalResourceQuantity(Resource.Wood) <= 18);
+        RunUntil(() => Ground.GetTotalResourceQuantity(Resource.Brick) > 0, 4000);
+        Assert.Equal("Brick", details.productionUI.producesResource.text);
+        Assert.StartsWith("Wood: ", details.productionUI.requiresResource.text);
+    }
+
+    [Fact]
+    public void AnOrderedAxeIsCraftedFromWoodAndTakenByABuilder()
+    {
+        Play();
+        Built(Building.Storehouse);
+        Ground.AddResource(Resource.Wood, 20);
+        BuildingInstance workshop = Built(Building.Carpenter_Workshop);
+        Employ(workshop, Jobs.Carpenter);
+        BuildingDetailsUI details = Select(workshop);
+        Click("BuildingDetailsUI/Constructed/Tabs/Crafting");
+        Press(details.craftingUI.itemButtonInstances.First(b => b.mItem == Item.Axe));
+        Click("BuildingDetailsUI/Constructed/CraftingInBuildingUI/Plus");
+        Assert.Equal("1", details.craftingUI.itemsInQueue.text);
+        Time.timeScale = 4f;
+        RunUntil(() => Ground.GetNumberOfStoredItems(Item.Axe) == 1, 3000);
+        Assert.Equal(15, Ground.GetTotalResourceQuantity(Resource.Wood));
+        // the builders look for a tool each morning
+        DayNightController clock = GameController.GetInstance().dayNightControllerInstance;
+        clock.currentCycleTime = clock.cycleLength - 0.1f;
+        RunUntil(() => WorkerManager.GetInstance().GetAllWorkersOfType(Jobs.Builder).Any(a => a.myInventory.itemInSlot.Contains(Item.Axe)), 2000);
+        Assert.Equal(0, Ground.GetNumberOfStoredItems(Item.Axe));
+    }
+
+    [Fact]
+    public void AVillagerTrainsAtTheSparringGround()
+    {
+        Play();
+        Built(Building.Storehouse);
+        Ground.AddResource(Resource.Food, 20);
+        BuildingInstance sparring = Built(Building.Sparring_Ground);
+        AIAgent disciple = Villager();
+        int strength = disciple.myStats.strength;
+        Employ(sparring, Jobs.SparringDisciple);
+        BuildingDetailsUI details = Select(sparring);
+        Click("BuildingDetailsUI/Constructed/Tabs/Training");
+        Assert.True(details.trainingUI.gameObject.activeInHierarchy);
+        Time.timeScale = 4f;
+        RunUntil(() => disciple.myStats.strength > strength, 2000);
+        Assert.True(disciple.myStats.HasSkill(Skills.Cleave) || disciple.myStats.HasSkill(Skills.Cripple));
+        Assert.Equal(Jobs.Builder, WorkerManager.GetInstance().GetWorkerJob(disciple));
+    }
+
+    [Fact]
+    public void ATowerHoldsItsGuardTheBonfireBurnsAndRoadsKeepThePaceInTheWind()
+    {
+        Play();
+        BuildingInstance bonfire = Built(Building.Bonfire);
+        BuildingInstance tower = Built(Building.Guard_Tower);
+        AIAgent guard = Villager();
+        guard.myInventory.AddItem(Item.BowAndArrow, guard);
+        Employ(tower, Jobs.TowerGuard);
+        NameTheCity();
+        RunUntil(() => guard.currentActionType == GoapActions.GuardInTower, 3000);
+        RunUntil(() => bonfire.bonfire.fire.localScale.x != 1f, 200);
+
+        typeof(GameController).GetField("strongWinds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GameController.GetInstance(), true);
+        BuildingInstance roadTile = Built(Building.Road);
+        Vector2Int road = new Vector2Int(roadTile.x, roadTile.y);
+        AIAgent walker = Villager(1);
+        float Step(Vector2Int from)
+        {
+            walker.StopAllCoroutines();
+            walker.transform.position = new Vector3(from.x + 0.5f, 0f, from.y + 0.5f);
+            walker.flowFieldNextStep(new Vector2(1f, 0f), 1f);
+            return walker.myAnimator.GetFloat(StringHashID.WalkMultiplier);
+        }
+        float onRoad = Step(road);
+        float offRoad = Step(FreeGround(1, 1, 3));
+        Assert.True(onRoad > offRoad * 1.5f);
+        Headless.RunFrames(100);
+        Assert.InRange(bonfire.bonfire.fire.localScale.x, 0.4f, 0.6f);
+    }
+
+    [Fact]
+    public void TheDetailsShowTheTabsAssignAndRemoveWorkersUpgradeAndDestroy()
+    {
+        Play();
+        Built(Building.Storehouse);
+        BuildingInstance camp = Built(Building.Logging_Camp);
+        BuildingDetailsUI details = Select(camp);
+        Assert.True(details.detailsButtons[(int)BuildingDetailOption.Workers].gameObject.activeSelf);
+        Assert.True(details.detailsButtons[(int)BuildingDetailOption.Storage].gameObject.activeSelf);
+        Assert.False(details.detailsButtons[(int)BuildingDetailOption.Crafting].gameObject.activeSelf);
+        Assert.True(details.workersUI.gameObject.activeInHierarchy);
+
+        WorkerInBuildingSlot[] slots = details.workersUI.GetComponentsInChildren<WorkerInBuildingSlot>();
+        Assert.Equal(2, slots.Length);
+        Press(slots[0]);
+        AddUnassignedWorkerToBuildingButton unassigned = details.workersUI.unassignedWorkerParent.GetComponentsInChildren<AddUnassignedWorkerToBuildingButton>()[0];
+        string name = unassigned.workerName.text;
+        Press(unassigned);
+        Assert.Equal(name, camp.GetWorkers().Single().myName);
+        Assert.Equal(Jobs.Logger, WorkerManager.GetInstance().GetWorkerJob(camp.GetWorkers()[0]));
+        Headless.RunFrames(15);
+        Assert.Equal("1/2", details.buildingWorkerCount.text);
+        Press(slots[0].workerData.transform.Find("Remove"));
+        Assert.Empty(camp.GetWorkers());
+
+        Click("BuildingDetailsUI/Constructed/Tabs/Settings");
+        Assert.False(camp.CanUpgrade());
+        Ground.AddResource(Resource.Wood, 25);
+        Ground.AddResource(Resource.Brick, 10);
+        Headless.RunFrames(2);
+        Assert.True(details.levelsUI.upgradeButton.interactable);
+        Click("BuildingDetailsUI/Constructed/BuildingLevelsUI/Upgrade");
+        Assert.Equal(1, camp.currentLevel);
+        Assert.Equal(5, Ground.GetTotalResourceQuantity(Resource.Wood));
+        Assert.Equal(3, camp.GetMaxWorkers());
+
+        Vector2Int at = new Vector2Int(camp.x, camp.y);
+        Click("BuildingDetailsUI/Constructed/Tabs/Settings");
+        Click("BuildingDetailsUI/Constructed/BuildingLevelsUI/Destroy");
+        Assert.Null(Ground.GetBuildingAtLocation(at.x, at.y));
+        Assert.DoesNotContain(camp, Ground.buildingInstances);
+    }
+
+    [Fact]
+    public void TheTitanIsSummonedAtDuskOnceTheSunStoneIsPaid()
+    {
+        Play();
+        Built(Building.Treasury);
+        BuildingDetails denDetails = GameController.GetInstance().buildingData.GetBuildingData(Building.Den);
+        BuildingInstance den = Ground.GetBuildingFromChunk(Building.Den);
+        den.gameObject.SetActive(true);
+        Ground.AddNewBuilding(den, (int)den.transform.position.x, (int)den.transform.position.z, denDetails, 0, denDetails.GetMaxHealth(), denDetails.labourRequiredToBuild, 0, null, true);
+        Assert.Equal(0, Ground.AddResource(Resource.SunStone, 1));
+        BuildingDetailsUI details = Select(den);
+        Assert.True(details.summonUI.gameObject.activeInHierarchy);
+        Headless.RunFrames(2);
+        Assert.False(details.summonUI.spawnButton.interactable);
+
+        DayNightController clock = GameController.GetInstance().dayNightControllerInstance;
+        clock.currentCycleTime = clock.duskStart * clock.cycleLength + 1f;
+        Headless.RunFrames(80);
+        Assert.True(den.titan.spawnAvailableIndicator.activeSelf);
+        Assert.True(details.summonUI.spawnButton.interactable);
+        Click("BuildingDetailsUI/Constructed/SummonUI/Summon");
+        Assert.True(WorkerManager.GetInstance().isSummonned);
+        Assert.Equal(0, Ground.GetTotalResourceQuantity(Resource.SunStone));
+        Headless.RunFrames(2);
+        Assert.True(details.summonUI.cooldownObject.activeSelf);
+    }
 }
