@@ -179,7 +179,6 @@ public class BuildingTests : Game
         ChooseToBuild(Building.Bonfire);
         ClickTile(free);
         BuildingInstance bonfire = Ground.GetBuildingAtLocation(free.x, free.y);
-        Headless.RunFrames(30);
         Select(bonfire);
         BuildingUnderConstructionUI ui = Find("BuildingDetailsUI/BuildingUnderConstructionUI").GetComponent<BuildingUnderConstructionUI>();
         Assert.Equal("Wood : 0 / 5", ui.requiredResources[0].text);
@@ -219,7 +218,6 @@ public class BuildingTests : Game
         Click("MainBar/Buttons/Resources");
         Assert.Contains("30", Find("Resources/NameWood").GetComponent<Text>().text);
 
-        Headless.RunFrames(30);
         BuildingDetailsUI details = Select(store);
         Assert.True(details.storageUI.gameObject.activeInHierarchy);
         Assert.Contains("Wood : 30", details.storageUI.storedResourcesName.text);
@@ -230,7 +228,6 @@ public class BuildingTests : Game
         Time.timeScale = 4f;
         RunUntil(() => hut.HasEnoughResourcesToStartConstruction(), 3000);
         RunUntil(() => storage.GetQuantityOfResouce(Resource.Wood) == 20, 2000);
-        Assert.Equal(20, storage.GetQuantityOfResouce(Resource.Wood));
         Assert.Equal(20, storage.displaySlots.Where(slot => slot.currentType == Resource.Wood).Sum(slot => slot.currentNumber));
     }
 
@@ -261,6 +258,7 @@ public class BuildingTests : Game
 
         sleeper.AssignHome(hut);
         NameTheCity();
+        Assert.False(hut.levels[0].usageParticles[0].isPlaying);
         DayNightController clock = GameController.GetInstance().dayNightControllerInstance;
         clock.currentCycleTime = clock.nightStart * clock.cycleLength + 1f;
         RunUntil(() => hut.levels[0].usageParticles[0].isPlaying, 3000);
