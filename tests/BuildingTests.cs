@@ -8,6 +8,13 @@ public class BuildingTests : Game
 {
     static GroundObjectLocations Ground => GroundObjectLocations.GetInstance();
 
+    // The same map and villagers each run.
+    static new void Play()
+    {
+        Random.InitState(7);
+        Game.Play();
+    }
+
     // The screen point over the middle of a tile, as the camera sees it now.
     static void PointAt(int x, int z)
     {
@@ -289,7 +296,7 @@ public class BuildingTests : Game
     }
 
     [Fact]
-    public void AnOrderedAxeIsCraftedFromWoodAndTakenByABuilder()
+    public void AnOrderedAxeIsCraftedFromWoodAndTakenByAVillager()
     {
         Play();
         Built(Building.Storehouse);
@@ -304,10 +311,10 @@ public class BuildingTests : Game
         Time.timeScale = 4f;
         RunUntil(() => Ground.GetNumberOfStoredItems(Item.Axe) == 1, 3000);
         Assert.Equal(15, Ground.GetTotalResourceQuantity(Resource.Wood));
-        // the builders look for a tool each morning
+        // the villagers look for a tool each morning
         DayNightController clock = GameController.GetInstance().dayNightControllerInstance;
         clock.currentCycleTime = clock.cycleLength - 0.1f;
-        RunUntil(() => WorkerManager.GetInstance().GetAllWorkersOfType(Jobs.Builder).Any(a => a.myInventory.itemInSlot.Contains(Item.Axe)), 2000);
+        RunUntil(() => WorkerManager.GetInstance().mWorkers.SelectMany(job => job).Any(a => a.myInventory.itemInSlot.Contains(Item.Axe)), 2000);
         Assert.Equal(0, Ground.GetNumberOfStoredItems(Item.Axe));
     }
 
