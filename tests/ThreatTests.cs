@@ -47,7 +47,7 @@ public class ThreatTests : Game
         return agent;
     }
 
-    static BuildingInstance Place(Building type)
+    static BuildingInstance Place(Building type, bool site = false)
     {
         GroundObjectLocations ground = GroundObjectLocations.GetInstance();
         BuildingDetails details = GameController.GetInstance().buildingData.GetBuildingData(type);
@@ -63,7 +63,7 @@ public class ThreatTests : Game
                             free &= ground.isGround(i, j) && ground.isTileUnLocked(i, j) && !ground.isTileOccupied(i, j);
                     if (!free) continue;
                     BuildingInstance b = Object.Instantiate(details.prefab, new Vector3(x + 0.5f, 0.01f, z + 0.5f), Quaternion.identity);
-                    ground.AddNewBuilding(b, x, z, details, 0, details.GetMaxHealth(), details.labourRequiredToBuild, 0, new[] { details.quantity1, details.quantity2, details.quantity3 });
+                    ground.AddNewBuilding(b, x, z, details, 0, details.GetMaxHealth(), site ? 0 : details.labourRequiredToBuild, 0, site ? null : new[] { details.quantity1, details.quantity2, details.quantity3 });
                     return b;
                 }
         throw new Xunit.Sdk.XunitException("no room for " + type);
@@ -233,4 +233,47 @@ public class ThreatTests : Game
         Assert.Equal(0f, Time.timeScale);
     }
 
+    [Fact]
+    public void WoodAndAnAxeDroppedByAVillagerLeavingHisJobArePickedUpForASiteAndAWorkshop()
+    {
+        Random.InitState(1);
+        Play();
+        GroundObjectLocations ground = GroundObjectLocations.GetInstance();
+        AIAgent v = Workers.GetAllWorkersOfType(Jobs.Builder)[0];
+        v.myInventory.AddResource(Resource.Wood, 3, false, v.myStats.mData.carryCapacity);
+        v.myInventory.AddItem(Item.Axe, v);
+        Workers.ChangeJob(v, Jobs.Builder, Jobs.Unemployed);
+        DropResource heap = Assert.Single(GameController.GetInstance().droppedResources);
+        Assert.Equal((Resource.Wood, 3, v.currentX, v.currentY), (heap.myType, heap.quantity, (int)heap.transform.position.x, (int)heap.transform.position.z));
+        Assert.Equal(Item.Axe, ground.GetDroppedLoot().myType);
+        Assert.NotNull(ground.GetDroppedLoot().icon.sprite);
+        Assert.True(v.myInventory.isEmpty());
+        Assert.DoesNotContain(true, v.myInventory.hasItemInSlot);
+
+        Time.timeScale = 5;
+        BuildingInstance hut = Place(Building.Hut, true);
+        Until(() => hut.requiredResources[0].addedQuantity == 3, 1500);
+        Assert.Empty(GameController.GetInstance().droppedResources);
+        BuildingInstance workshop = Place(Building.Carpenter_Workshop);
+        Hire(Jobs.Carpenter, workshop);
+        Until(() => ground.GetDroppedLoot() == null, 1500);
+        Assert.Equal(1, ground.GetNumberOfStoredItems(Item.Axe));
+    }
+
+    [Fact]
+    public void TheGameIsOverWhenTheLastVillagersStarve()
+    {
+        Random.InitState(1);
+        Play();
+        foreach (AIAgent a in Workers.mWorkers.SelectMany(l => l))
+        {
+            a.myStats.currentStomachFill = 0;
+            a.myStats.myHealth = Workers.starvationDamage;
+        }
+        Workers.needsInterval = 2f;
+        Assert.False(GameUI.GetInstance().gameOverPanel.activeInHierarchy);
+        Until(() => GameUI.GetInstance().gameOverPanel.activeInHierarchy, 300);
+        Assert.Equal(0, Workers.GetTotalWorkers());
+        Assert.Equal(0f, Time.timeScale);
+    }
 }

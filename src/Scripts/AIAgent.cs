@@ -504,7 +504,7 @@ public class AIAgent : MonoBehaviour{
         int leftOver = GroundObjectLocations.GetInstance().AddResource(toDrop, drop);
         myInventory.SetResource(leftOver);
         if(leftOver > 0) {
-            myInventory.SetResource(0);
+            DropResource();
         }
        
         
