@@ -78,6 +78,12 @@ public class VillagerTests : Game
         return MainBarUI.GetInstance().jobsUI.workersUI.buttonInstances.Where(b => b.gameObject.activeInHierarchy).Select(b => b.nameDisplay.text).ToList();
     }
 
+    // the skills panel shows one icon per learned skill
+    static void AssertSkills(WorkerDetailsUI d, AIAgent a)
+    {
+        Assert.Equal(a.myStats.skillsLearned.Select(s => GameController.GetInstance().skillData.GetIcon(s)), d.skills.GetComponentsInChildren<Button>(true).Where(b => b.gameObject.activeSelf).Select(b => b.transform.Find("Icon").GetComponent<Image>().sprite));
+    }
+
     // The first bonfire burns: the city is named, the tutorial's next step is put aside.
     static BuildingInstance Bonfire()
     {
@@ -195,6 +201,29 @@ public class VillagerTests : Game
     }
 
     [Fact]
+    public void StarvingVillagersLoseHealthDieAndTheHomelessLeaveAtDawn()
+    {
+        Random.InitState(6);
+        Play();
+        List<AIAgent> v = All();
+        v[0].AssignHome(Place(Building.Hut, true));
+        foreach (AIAgent a in v) a.myStats.currentStomachFill = 0;
+        v[2].myStats.myHealth = Workers.starvationDamage;
+        Workers.needsInterval = 2f;
+        RunUntil(() => Notes().Contains("Some workers died of starvation."), 200);
+        Workers.needsInterval = 1000f;
+        Assert.False(v[2].myStats.GetIsAlive());
+        Assert.All(All(), a => Assert.Equal(a.myStats.maxHealth - Workers.starvationDamage, a.myStats.myHealth));
+
+        // at dawn the starving homeless one leaves, the housed one stays
+        DayNightController clock = GameController.GetInstance().dayNightControllerInstance;
+        clock.currentCycleTime = clock.cycleLength - 1f;
+        RunUntil(() => Notes().Contains("This is the worst place ever. I'm leaving!"), 100);
+        Assert.Equal(new[] { v[0] }, All());
+        Assert.Equal("1", Find("HUD/MainBar/WorkerNumber").GetComponent<Text>().text);
+    }
+
+    [Fact]
     public void TheJobsPanelCountsListsChangesAndFires()
     {
         Random.InitState(4);
@@ -258,6 +287,10 @@ public class VillagerTests : Game
         Assert.Equal(a.myStats.level.ToString(), d.levelDisplay.text);
         Assert.Equal(a.myStats.strength.ToString(), d.strDisplay.text);
         Assert.False(d.levelUpButton.activeSelf);
+        AgentProfilePicture p = d.portrait; // the villager's look
+        Assert.Equal(a.isMale, p.body.gameObject.activeSelf);
+        Assert.Same((a.isMale ? p.data.maleBodySprites : p.data.femaleBodySprites)[a.bodyType], (a.isMale ? p.body : p.bodyF).sprite);
+        AssertSkills(d, a);
 
         // the work's experience brings a level: one point goes to strength
         a.myStats.expereience = a.myStats.GetRequiredExperienceAtLevel(a.myStats.level);
@@ -269,6 +302,8 @@ public class VillagerTests : Game
         Assert.Equal(str + 1, a.myStats.strength);
         Assert.Equal(level + 1, a.myStats.level);
         Assert.Equal((level + 1).ToString(), d.levelDisplay.text);
+        AssertSkills(d, a); // the fifth level brings a skill
+        RunUntil(() => Notes().Contains("I have learnt a new skill!"), 100);
 
         // the builder fetched the workshop's hammer; through the slot's panel it goes back, then is taken again
         ItemSlots slot = GameController.GetInstance().itemData.GetItemDetails(Item.Hammer).slotTaken;
