@@ -213,4 +213,69 @@ public class SaveTests : Game
         Click("GameMenu/Save");
         Assert.True(File.Exists(SlotFile));
     }
+
+    // A building finished where it stands, placed as the game places it.
+    static BuildingInstance Built(Building type, int x, int y)
+    {
+        BuildingDetails details = GameController.GetInstance().buildingData.GetBuildingData(type);
+        BuildingInstance instance = Object.Instantiate(details.prefab, new Vector3(x + 0.5f, 0.01f, y + 0.5f), Quaternion.identity);
+        Ground.AddNewBuilding(instance, x, y, details, 0, details.GetMaxHealth(), details.labourRequiredToBuild);
+        return instance;
+    }
+
+    static BuildingInstance Of(Building type) => Ground.buildingInstances.Single(b => b.myType == type);
+
+    // The stores, a workshop's axe in progress and one in store, a brickyard's wood, a hut's sleepers, a villager's bow: saved
+    // as the expedition sets sail, back after the slot is chosen.
+    [Fact]
+    public void TheBuildingsInnerStateAndTheVillagersItemsComeBackFromTheSaveAtAnExpeditionsStart()
+    {
+        Add<GameCenter>("GameCenter");
+        Play();
+        Headless.RunFrames(15);
+        Built(Building.Storehouse, 20, 40);
+        Ground.AddResource(Resource.Wood, 23);
+        Ground.AddResource(Resource.Skin, 7);
+        CarpentersWorshop workshop = Built(Building.Carpenter_Workshop, 24, 40).crafting;
+        workshop.UpdateItemCapacity(Item.Axe, 2);
+        workshop.DepositResource(Resource.Wood, 5);
+        workshop.WorkOneTick(3);
+        workshop.AddItem(Item.Axe);
+        Built(Building.Brickyard, 20, 30).production.DepositResource(Resource.Wood, 2);
+        BuildingInstance hut = Built(Building.Hut, 28, 40);
+        AIAgent[] villagers = WorkerManager.GetInstance().mWorkers.SelectMany(l => l).ToArray();
+        villagers[0].AssignHome(hut);
+        villagers[1].AssignHome(hut);
+        villagers[2].myInventory.AddItem(Item.BowAndArrow, villagers[2]);
+        string[] names = villagers.Select(a => a.myName).ToArray();
+
+        // the expedition's start saves the game
+        BuildingInstance dock = Built(Building.Trading_Dock, 1, 40);
+        dock.dock.SetShip(Item.Raft);
+        dock.dock.UpdateAddedResource(3);
+        dock.dock.StartExpedition();
+        Assert.True(File.Exists(SlotFile));
+        Assert.True(Find("SaveIndicator/Saving").activeSelf);
+
+        Headless.Reset();
+        Start();
+        Click("Menu/Play");
+        Headless.RunFrames(2);
+        Click("SaveSlots/Slot1");
+        RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == GameScenes.Game, 400);
+        Assert.Equal(23, Of(Building.Storehouse).resourceStorage.GetQuantityOfResouce(Resource.Wood));
+        Assert.Equal(7, Of(Building.Storehouse).resourceStorage.GetQuantityOfResouce(Resource.Skin));
+        workshop = Of(Building.Carpenter_Workshop).crafting;
+        StoredItemData axe = workshop.itemsUnderConstruction[workshop.GetIndexOfItem(Item.Axe)];
+        Assert.Equal((2, 1, true, 3, 5), (axe.capacity, axe.currentQuantity, axe.isBeingCrafted, axe.currentProgress, axe.requiredResources[0].addedQuantity));
+        Assert.Equal(1, Ground.GetNumberOfStoredItems(Item.Axe));
+        Assert.Equal(2, Of(Building.Brickyard).production.requiredResources[0].addedQuantity);
+        Assert.Equal(names.Take(2).OrderBy(n => n), Of(Building.Hut).hut.GetOccupants().Select(a => a.myName).OrderBy(n => n));
+        villagers = WorkerManager.GetInstance().mWorkers.SelectMany(l => l).ToArray();
+        Assert.Same(Of(Building.Hut), villagers.Single(a => a.myName == names[0]).GetHome());
+        Assert.Contains(Item.BowAndArrow, villagers.Single(a => a.myName == names[2]).myInventory.itemInSlot);
+        float time = GameController.GetInstance().dayNightControllerInstance.currentCycleTime;
+        Headless.RunFrames(5);
+        Assert.True(GameController.GetInstance().dayNightControllerInstance.currentCycleTime > time);
+    }
 }

@@ -99,6 +99,8 @@ public class GameController : MonoBehaviour
         {
             characterManagerInstance.characterData = Resources.Load<CharacterData>("Data/Characters");
         }
+        // a loaded building shows its stores and items as they come back
+        floatingTextManagerInstance.Initialize();
         SaveSlotData loaded = null;
         if (PlayerPrefs.GetInt(LoadingScreen.level) == 1)
         {
@@ -197,7 +199,6 @@ public class GameController : MonoBehaviour
     void StartParts()
     {
         DayPhase phase = dayNightControllerInstance.currentPhase;
-        floatingTextManagerInstance.Initialize();
         BuildUI.GetInstance().Initialize();
         MainBarUI.GetInstance().notificationsUI.Initialize();
         sunMoonDisplay.Initialize(phase);
