@@ -127,7 +127,7 @@ public class MainBarUI : MonoBehaviour
         
         Debug.Log("change main menu option "+selected.ToString());
 
-        if (currentOption == selected)
+        if (currentOption == selected && building == mSelectedBuilding)
         {
             currentOption = MainBarOptions.None;            
         }
@@ -136,11 +136,11 @@ public class MainBarUI : MonoBehaviour
         } 
 
 
-        if (mSelectedBuilding != null && building != mSelectedBuilding)
+        if (mSelectedBuilding != null && (building != mSelectedBuilding || currentOption == MainBarOptions.None))
         {
             mSelectedBuilding.SpeechBox.OnDeselect();
         }
-        if (building != null)
+        if (building != null && currentOption != MainBarOptions.None)
         {
             building.SpeechBox.OnSelect();
         }
