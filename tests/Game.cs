@@ -15,6 +15,12 @@ public abstract class Game : IDisposable
     {
         Headless.Reset();
         Application.persistentDataPath = dataPath;
+        UnityEngine.Random.InitState(0);
+        // What a player keeps between runs: the screen, the quality and the camera's zoom.
+        Screen.SetResolution(1920, 1080, true, 60);
+        QualitySettings.vSyncCount = 1;
+        QualitySettings.antiAliasing = 0;
+        typeof(CameraMovement).GetField("currentZoom", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0.5f);
     }
 
     public void Dispose()

@@ -357,7 +357,6 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        private static readonly System.Random shakeRandom = new System.Random();
 
         private static float Lerp(float a, float b, float e)
         {
@@ -441,13 +440,13 @@ namespace DG.Tweening
             return DOTween.Add(new Tweener(target, duration, () =>
             {
                 origin = target.localPosition;
-                double angle = shakeRandom.NextDouble() * 2 * Math.PI;
+                double angle = UnityEngine.Random.value * 2 * Math.PI;
                 for (int i = 1; i < count; i++)
                 {
                     float magnitude = fadeOut ? strength * (1f - (float)i / count) : strength;
                     offX[i] = magnitude * (float)Math.Cos(angle);
                     offY[i] = magnitude * (float)Math.Sin(angle);
-                    angle += Math.PI + (shakeRandom.NextDouble() * 2 - 1) * randomness * Math.PI / 180;
+                    angle += Math.PI + (UnityEngine.Random.value * 2 - 1) * randomness * Math.PI / 180;
                 }
             }, e =>
             {
