@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Unity.Mathematics;
+using UnityEngine;
 
 public static class OptimizationUtility
 {
@@ -22,5 +23,36 @@ public static class OptimizationUtility
     public static bool IsPositionInsideGrid(int2 position, int2 gridSize)
     {
         return position.x >= 0 && position.y >= 0 && position.x < gridSize.x && position.y < gridSize.y;
+    }
+
+    // the mean offset to the visible agents of the groups standing too close to a, that a's manager steers it away from
+    public static Vector2 FlockSeparation(AIAgent a, params List<AIAgent>[] groups)
+    {
+        Vector2 v = Vector2.zero;
+        int nAvoid = 0;
+        foreach (List<AIAgent> group in groups)
+        {
+            foreach (AIAgent item in group)
+            {
+                if (item.GetIsVisible() && item != a)
+                {
+                    Vector3 vecBetween = item.transform.position - a.transform.position;
+                    if (Vector3.SqrMagnitude(vecBetween) < 0.8f)
+                    {
+                        v.x += vecBetween.x;
+                        v.y += vecBetween.z;
+                        nAvoid++;
+                    }
+                }
+            }
+        }
+
+        if (nAvoid > 0)
+        {
+            v.x = v.x / nAvoid;
+            v.y = v.y / nAvoid;
+        }
+
+        return v;
     }
 }

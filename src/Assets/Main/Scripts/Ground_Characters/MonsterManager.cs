@@ -498,29 +498,7 @@ public class MonsterManager : MonoBehaviour, ICharacterManager
 
     public Vector2 FlockSeparation(AIAgent a)
     {
-        Vector2 v = Vector2.zero;
-        int nAvoid = 0;
-        foreach (AIAgent item in attackingMonsters)
-        {
-            if (item.GetIsVisible() && item != a)
-            {
-                Vector3 vecBetween = item.transform.position - a.transform.position;
-                if (Vector3.SqrMagnitude(vecBetween) < 0.8f)
-                {
-                    v.x += vecBetween.x;
-                    v.y += vecBetween.z;
-                    nAvoid++;
-                }
-            }
-        }
-
-        if (nAvoid > 0)
-        {
-            v.x = v.x / nAvoid;
-            v.y = v.y / nAvoid;
-        }
-
-        return v;
+        return OptimizationUtility.FlockSeparation(a, attackingMonsters);
     }
 
     public bool IsWorker()
