@@ -345,9 +345,12 @@ public class BuildingTests : Game
         BuildingInstance tower = Built(Building.Guard_Tower);
         AIAgent guard = Villager();
         guard.myInventory.AddItem(Item.BowAndArrow, guard);
-        Employ(tower, Jobs.TowerGuard);
         NameTheCity();
-        RunUntil(() => guard.currentActionType == GoapActions.GuardInTower, 3000);
+        // a deer grazing far off by day: the guard keeps its post
+        RunUntil(() => AnimalManager.GetInstance().roamingAnimals.Any(a => a.GetIsVisible()), 3000);
+        Employ(tower, Jobs.TowerGuard);
+        RunUntil(() => guard.currentActionType == GoapActions.GuardInTower && guard.isExecutingAction, 3000);
+        Assert.True(WorkerManager.GetInstance().GetEnemies().Count > 0);
         RunUntil(() => bonfire.bonfire.fire.localScale.x != 1f, 200);
 
         typeof(GameController).GetField("strongWinds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GameController.GetInstance(), true);

@@ -157,6 +157,51 @@ public class HudTests : Game
     }
 
     [Fact]
+    public void TheMenusChoicesShowInTheGameWhoseSettingsSetItsMusicAndCamera()
+    {
+        Start();
+        Click("Menu/Options");
+        Click("Options/Settings");
+        Find("Settings/Music").GetComponent<Slider>().value = 0.35f;
+        Find("Settings/Sound").GetComponent<Slider>().value = 0.6f;
+        Find("Settings/CameraSensitivity").GetComponent<Slider>().value = 0.8f;
+        Find("Settings/GamepadSensitivity").GetComponent<Slider>().value = 0.25f;
+        Click("Settings/Blood");
+        Click("Settings/Back");
+        Click("Options/Language");
+        Find("LanguageList").GetComponentsInChildren<LanguageButton>()[(int)Languages.French].GetComponent<Button>().OnPointerClick(null);
+
+        Open();
+        Click("HUD/MainBar/Buttons/Menu");
+        Headless.RunFrames(12);
+        Slider Setting(string name) => Find("HUD/GameMenu/Settings/" + name).GetComponent<Slider>();
+        Assert.Equal(new[] { 0.35f, 0.6f, 0.8f, 0.25f }, new[] { "Music", "Sound", "CameraSensitivity", "GamepadSensitivity" }.Select(n => Setting(n).value));
+        Assert.False(Find("HUD/GameMenu/Settings/Blood").transform.Find("Check").gameObject.activeSelf);
+        Setting("Music").value = 0.2f;
+        Setting("Sound").value = 0.45f;
+        Assert.Equal(0.2f, GameController.GetInstance().musicPlayerInstance.musicVolumeParameter);
+        Assert.Equal(0.45f, FMODUnity.RuntimeManager.GetBus("bus:/Master/SFX").Volume);
+
+        Slider camera = Setting("CameraSensitivity");
+        Headless.RunFrames(12);
+        Click("HUD/GameMenu/Resume");
+        Headless.RunFrames(12);
+        float Pan(float sensitivity)
+        {
+            camera.value = sensitivity;
+            float x = Cam.transform.position.x;
+            Hold(KeyCode.RightArrow, 10);
+            return Cam.transform.position.x - x;
+        }
+        Assert.True(Pan(1f) > Pan(0f) * 1.5f);
+
+        Click("HUD/MainBar/Buttons/Workers");
+        Headless.RunFrames(12);
+        ClickFirstWorker();
+        Assert.Equal("Armure", Find("HUD/WorkerDetailsUI/Details/SlotArmor/Caption").GetComponent<Text>().text);
+    }
+
+    [Fact]
     public void TimeRunsPausedNormalOrFastByButtonAndBySpace()
     {
         Open();
@@ -197,6 +242,9 @@ public class HudTests : Game
         Time.timeScale = 30f;
         RunUntil(() => Shown("CityNameMessage/Popup"), 2000);
         Assert.Equal(0f, Time.timeScale);
+        // the finished bonfire unlocks new buildings: the Build button pulses
+        Transform pulse = Find("HUD/MainBar/Buttons/Build/Pulse").transform;
+        RunUntil(() => pulse.localScale.x > 1f, 200);
         Find("HUD/CityNameMessage/Popup/CityName").GetComponent<InputField>().text = "Ashford";
         Click("HUD/CityNameMessage/Popup/Accept");
         Assert.Equal("Ashford", GameController.GetInstance().homeData.cityName);
@@ -305,6 +353,12 @@ public class HudTests : Game
         Input.ReleaseButton("AbuttonPC");
         Headless.RunFrame();
         Assert.Equal(0f, Time.timeScale);
+
+        // pushed to the screen's top edge, the cursor pans the camera
+        Vector3 from = Cam.transform.position;
+        Input.SetAxis("Vertical Controller", 1f);
+        RunUntil(() => Cam.transform.position.z > from.z + 1f, 600);
+        Input.SetAxis("Vertical Controller", 0f);
 
         Input.SetMousePosition(new Vector3(400f, 300f, 0f));
         Headless.RunFrames(2);

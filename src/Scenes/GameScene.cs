@@ -68,7 +68,7 @@ public static class GameScene
 
         GameObject rig = CameraRig(gc);
         Transform audioListener = gc.camControls.cam.transform;
-        GameSceneHud hud = GameSceneHud.Build(gc.camControls, audioListener, aimer, pictures);
+        GameSceneHud hud = GameSceneHud.Build(gc.camControls, audioListener, aimer, pictures, gc.musicPlayerInstance);
         Wire(gc.camControls, "buildingPlacementUI", hud.placement);
         gc.sunMoonDisplay = hud.sunMoon;
         gc.questDisplay = hud.quest;
@@ -231,6 +231,9 @@ public static class GameScene
         movement.maxXpos = MapWidth;
         movement.minYpos = 0f;
         movement.maxYpos = MapLength;
+        // the camera-sensitivity setting picks the pan speed between these two
+        Wire(movement, "minMoveSpeedPC", 4f);
+        Wire(movement, "maxMoveSpeedPC", 12f);
         movement.destinationPosition = Node("Destination", rig.transform);
         Wire(movement, "arrowObject", SpriteNode("Arrow", rig.transform).gameObject);
         // a trigger held fully zooms across the range in about a second

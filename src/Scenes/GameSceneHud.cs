@@ -23,7 +23,7 @@ public class GameSceneHud
     ProfilePictureData pictures;
 
     // Builds the HUD under an inactive canvas; the caller activates it once the rest of the scene is wired.
-    public static GameSceneHud Build(CameraMovement cam, Transform audioListener, AimerInputModule aimer, ProfilePictureData pictures)
+    public static GameSceneHud Build(CameraMovement cam, Transform audioListener, AimerInputModule aimer, ProfilePictureData pictures, WorldMusic music)
     {
         GameSceneHud hud = new GameSceneHud();
         hud.pictures = pictures;
@@ -34,8 +34,10 @@ public class GameSceneHud
         hud.BuildMainBar(root, cam);
         hud.BuildMessages(root);
         hud.BuildTime(root);
-        hud.BuildMenu(root, cam, audioListener);
+        hud.BuildMenu(root, cam, audioListener, music);
         hud.BuildCursor(root, aimer);
+        // the settings panel shows what the player chose, once the camera and cursor it sets are joined
+        hud.settings.Initialize();
         return hud;
     }
 
@@ -224,6 +226,8 @@ public class GameSceneHud
             int slot = i;
             Button slotButton = Button("Slot" + (ItemSlots)i, d, () => details.OnChangeItem(slot));
             details.slotIcons[i] = Img("Icon", slotButton.transform);
+            // the slot's caption: RIGHT_HAND_ITEM, LEFT_HAND_ITEM, ARMOR and CARRY_ITEM follow ItemSlots
+            Txt("Caption", slotButton.transform).gameObject.AddComponent<UITextLocalization>().myType = (UITexts)i;
         }
 
         GameObject skillsObject = Panel("Skills", d, true);
@@ -567,6 +571,7 @@ public class GameSceneHud
         ui.cargoCapacitySlider = Add<Slider>("Cargo", e);
         ui.shipText = Txt("Ship", e);
         ui.crewText = Txt("Crew", e);
+        Txt("CrewCaption", e).gameObject.AddComponent<UITextLocalization>().myType = UITexts.CREW;
         ui.foodText = Txt("Food", e);
         ui.cargoText = Txt("CargoText", e);
         ui.foodByCrewText = Txt("FoodByCrew", e);
@@ -711,7 +716,7 @@ public class GameSceneHud
 
     //------------------------------------------menu------------------------------------------
 
-    void BuildMenu(Transform root, CameraMovement cam, Transform audioListener)
+    void BuildMenu(Transform root, CameraMovement cam, Transform audioListener, WorldMusic music)
     {
         GameObject menu = Panel("GameMenu", root, false);
         MainBarButton menuButton = mainBar.mainBarButtons[(int)MainBarOptions.Menu];
@@ -723,6 +728,9 @@ public class GameSceneHud
         GameObject settingsPanel = Panel("Settings", menu.transform, true);
         settings = MainMenuScene.BuildSettings(settingsPanel.transform, null, audioListener);
         Wire(settings, "cameraMovement", cam);
+        // the game's music is WorldMusic, not the menu's MusicPlayer: the volume sliders set it
+        settingsPanel.transform.Find("Music").GetComponent<Slider>().onValueChanged.AddListener(music.MusicVolume);
+        settingsPanel.transform.Find("Sound").GetComponent<Slider>().onValueChanged.AddListener(music.SoundVolume);
 
         GameObject video = Panel("Video", menu.transform, true);
         ScreenResolution resolution = Add<ScreenResolution>("ScreenResolution", video.transform);
@@ -763,7 +771,8 @@ public class GameSceneHud
         Wire(cursor, "border", border);
         Wire(cursor, "cursorSpeedAtSlow", 2f);
         Wire(cursor, "cursorSpeedAtFast", 6f);
-        Wire(cursor, "cursorCapFactor", 10f);
+        // the cursor stops within the camera's edge boundary (5 px), where the gamepad pans the camera
+        Wire(cursor, "cursorCapFactor", 5f);
         Wire(cursor, "accelerationFactor", 1f);
         Wire(cursor, "accMin", 8f);
         Wire(cursor, "accMax", 16f);

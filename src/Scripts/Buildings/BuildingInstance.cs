@@ -260,6 +260,8 @@ public class BuildingInstance : MonoBehaviour
         if (!isLoaded)
         {
             CommonSoundsString.GetInstance().PlayFinishConstructionSound(transform.position);
+            // the finished building is in place: the build button pulses if it unlocked new buildings
+            BuildUI.GetInstance().OnBuildingPlaced();
         }
     }
 

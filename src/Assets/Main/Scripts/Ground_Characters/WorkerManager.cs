@@ -322,6 +322,24 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
         return false;
     }
 
+    //an enemy within the range that WaitAndAttack shoots at from the tower's post
+    bool IsEnemyInTowerRange(AIAgent agent)
+    {
+        if (!agent.HasBuilding() || agent.GetBuilding().workPositions.Length == 0)
+        {
+            return false;
+        }
+        Vector3 post = agent.GetBuilding().workPositions[0].position;
+        foreach (AIAgent enemy in GetEnemies())
+        {
+            if ((enemy.transform.position - post).sqrMagnitude < 25f)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
     bool HasLivingAnimals()
     {
         if (mAnimals == null)
@@ -512,7 +530,7 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
                 if (GroundObjectLocations.GetInstance().IsBuildingOfTypeConstructed(Building.Bonfire, true) && Try(agent, GoapActions.Patrol, job)) return true;
                 return false;
             case Jobs.TowerGuard:
-                if (hasEnemies && Try(agent, GoapActions.AttackFromTower, job)) return true;
+                if (hasEnemies && IsEnemyInTowerRange(agent) && Try(agent, GoapActions.AttackFromTower, job)) return true;
                 if (!agent.HasBuilding())
                 {
                     agent.AssignABuilding(job);
