@@ -61,10 +61,17 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
     //a new villager at pos, of level between minStartLevel and maxStartLevel
     public AIAgent SpawnWorker(Vector3 pos, Jobs job = Jobs.Builder)
     {
+        AIAgent agent = SpawnVillager(pos);
+        mWorkers[(int)job].Add(agent);
+        return agent;
+    }
+
+    //a villager's look, name and level, resting at pos
+    AIAgent SpawnVillager(Vector3 pos)
+    {
         CharacterManager characterManager = GameController.GetInstance().characterManagerInstance;
         CharacterDetails details = characterManager.characterData.GetCharacterData(AgentType.Worker);
         AIAgent agent = characterManager.GetAgentInstance(pos, AgentType.Worker);
-        mWorkers[(int)job].Add(agent);
         mChoosing++;
         agent.OnSpawn(GoapActions.Rest, this, Random.Range(minStartLevel, maxStartLevel + 1), details, Random.Range(0f, 1f) > 0.5f);
         mChoosing--;
@@ -181,13 +188,11 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
         {
             return;
         }
-        Vector3 center = bonfires[0].transform.position;
         int count = Random.Range(1, maxArrivalsPerDay + 1);
         AIAgent first = null;
         for (int i = 0; i < count; i++)
         {
-            Vector3 pos = new Vector3((int)center.x + Random.Range(0.2f, 0.8f), 0f, (int)center.z + Random.Range(0.2f, 0.8f));
-            AIAgent agent = SpawnWorker(pos);
+            AIAgent agent = SpawnWorker(AtBonfire(bonfires[0]));
             if (first == null)
             {
                 first = agent;
@@ -207,6 +212,13 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
         {
             Messages.GetInstance().ShowMessage(Messages.Message.This_looks_like_a_nice_village_I_will_work_for_food, first);
         }
+    }
+
+    //a spot on the bonfire's tile
+    static Vector3 AtBonfire(BuildingInstance bonfire)
+    {
+        Vector3 center = bonfire.transform.position;
+        return new Vector3((int)center.x + Random.Range(0.2f, 0.8f), 0f, (int)center.z + Random.Range(0.2f, 0.8f));
     }
 
     void UpdateNeeds()
