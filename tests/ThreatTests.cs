@@ -119,7 +119,7 @@ public class ThreatTests : Game
     [Fact]
     public void ThievesStealAndMonstersPillageAndAttackBuildingsThenRetreat()
     {
-        ResourceStorageBuilding store = Village(1);
+        ResourceStorageBuilding store = Village(3);
         Clock(3, 0.499f);
         Until(() => Monsters.attackingMonsters.Count > 0, 100);
         AIAgent thief = Monsters.attackingMonsters[0];
@@ -179,7 +179,7 @@ public class ThreatTests : Game
     [Fact]
     public void TheBodyOfABeatenThiefIsLootedBackIntoStorage()
     {
-        ResourceStorageBuilding store = Village(1);
+        ResourceStorageBuilding store = Village(8);
         Hire(Jobs.Guard);
         Clock(2, 0.499f);
         Until(() => Monsters.attackingMonsters.Count > 0, 100);

@@ -334,7 +334,7 @@ public class GameController : MonoBehaviour
         return discoveredResources[(int)type];
     }
 
-    // a pin was clicked: a corpse becomes the one to loot, a villager shows its details
+    // a pin was clicked: a corpse becomes the one to loot, a visitor tells its request, a villager shows its details
     public void InteractWith(AIAgent agent)
     {
         if (animalManagerInstance.isDeadAnimal(agent) || MonsterManager.GetInstance().corpse.Contains(agent))
@@ -347,6 +347,10 @@ public class GameController : MonoBehaviour
             animalManagerInstance.ShowPinHighlightOnlyOn(agent);
             agent.ShowSelection(true);
             SetLootFieldsDirty();
+        }
+        else if (workerManagerInstance.IsVisitor(agent))
+        {
+            workerManagerInstance.ShowVisitorRequest();
         }
         else
         {

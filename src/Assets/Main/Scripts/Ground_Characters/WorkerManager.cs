@@ -15,6 +15,10 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
     public int maxArrivalsPerDay = 2;
     public int titanLevel = 20;
 
+    //visitors: the chance of one by day, and how much of a good it asks for
+    public float visitorChance = 0.25f;
+    public int visitorRequestQuantity = 5;
+
     //needs: the stomach empties and the energy drops once every needsInterval seconds (a full stomach lasts a day)
     public float needsInterval = 120f;
     public int starvationDamage = 20;
@@ -30,6 +34,16 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
     List<AIAgent> mMonsters; //the attackers, as MonsterManager keeps them
     List<AIAgent> mAnimals;  //the roaming animals, as AnimalManager keeps them
     AIAgent mTitan;
+
+    //the visitor at the bonfire and its request: food, wine or skins, each with its thanks
+    AIAgent mVisitor;
+    int mVisitorRequest;
+    static readonly Messages.Message[] mRequests = { Messages.Message.I_am_a_pilgrim_from_the_far_eastern_land_of_Ithor_Can_you_spare_some_food_for_my_journey,
+        Messages.Message.I_have_been_wandering_the_lands_ever_since_my_ship_sunk_Can_you_spare_some_wine,
+        Messages.Message.The_priests_of_Stygai_have_banished_me_from_my_home_Can_I_have_some_animal_skins_to_keep_warm };
+    static readonly Resource[] mRequestedGoods = { Resource.Food, Resource.Wine, Resource.Skin };
+    static readonly Messages.Message[] mThanks = { Messages.Message.Blessing_of_Idris_be_upon_you,
+        Messages.Message.I_have_left_something_for_you_that_I_found_in_my_journey, Messages.Message.Thank_you_honourable_people };
 
     //agents that already went to the bonfire at dusk or looked for items today
     List<AIAgent> mGatheredToday = new List<AIAgent>();
@@ -105,7 +119,17 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
             Initialize(ground.groundTiles.GetLength(0), ground.groundTiles.GetLength(1));
         }
 
-        mCurrentPhase = controller.dayNightControllerInstance.GetCurrentDayPhase();
+        //a visitor may come when the day begins, and leaves when it ends
+        DayPhase phase = controller.dayNightControllerInstance.GetCurrentDayPhase();
+        if (phase == DayPhase.Day && mCurrentPhase != DayPhase.Day)
+        {
+            SpawnVisitor();
+        }
+        else if (phase != DayPhase.Day && mVisitor != null)
+        {
+            VisitorLeaves();
+        }
+        mCurrentPhase = phase;
         int day = controller.GetDay();
         if (day != mLastDay)
         {
@@ -219,6 +243,53 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
     {
         Vector3 center = bonfire.transform.position;
         return new Vector3((int)center.x + Random.Range(0.2f, 0.8f), 0f, (int)center.z + Random.Range(0.2f, 0.8f));
+    }
+
+    //----------------------------------------------visitors-----------------------------------------
+
+    //now and then a stranger comes to the bonfire with a request: it is not one of the village's workers
+    void SpawnVisitor()
+    {
+        List<BuildingInstance> bonfires = GroundObjectLocations.GetInstance().GetBonfireBuildings();
+        if (bonfires.Count == 0 || Random.value >= visitorChance)
+        {
+            return;
+        }
+        mVisitor = SpawnVillager(AtBonfire(bonfires[0]));
+        mVisitorRequest = Random.Range(0, mRequests.Length);
+        mVisitor.ShowTalk();
+    }
+
+    public bool IsVisitor(AIAgent agent)
+    {
+        return agent != null && agent == mVisitor;
+    }
+
+    //the visitor's pin was clicked: its request, to be granted only from the stores
+    public void ShowVisitorRequest()
+    {
+        Resource good = mRequestedGoods[mVisitorRequest];
+        string accept = visitorRequestQuantity + " " + LocalizationController.GetInstance().currentLanguageData.GetLocalizedResourceName(good);
+        bool canAccept = GroundObjectLocations.GetInstance().GetTotalResourceQuantity(good) >= visitorRequestQuantity;
+        AcceptIgnoreRejectBox.GetInstance().ShowMessage(mRequests[mVisitorRequest], mVisitor, accept, OnVisitorAccept, VisitorLeaves, canAccept);
+    }
+
+    //the good is given: the visitor thanks, the wanderer leaves an item found on the way, and goes
+    void OnVisitorAccept()
+    {
+        GroundObjectLocations.GetInstance().DeductResource(mRequestedGoods[mVisitorRequest], visitorRequestQuantity);
+        if (mThanks[mVisitorRequest] == Messages.Message.I_have_left_something_for_you_that_I_found_in_my_journey)
+        {
+            GroundObjectLocations.GetInstance().InstantiateLoot(mVisitor.transform.position, (Item)Random.Range((int)Item.Axe, (int)Item.Food));
+        }
+        Messages.GetInstance().ShowMessage(mThanks[mVisitorRequest], mVisitor, Resource.Food, Building.Bonfire, 0, 0, "", true);
+        VisitorLeaves();
+    }
+
+    void VisitorLeaves()
+    {
+        RemoveWorker(mVisitor);
+        mVisitor = null;
     }
 
     void UpdateNeeds()
@@ -950,6 +1021,10 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
         if (agent == mTitan)
         {
             ChooseTitanAction(agent);
+        }
+        else if (agent == mVisitor)
+        {
+            Try(agent, GoapActions.Rest, Jobs.Unemployed);
         }
         else
         {
