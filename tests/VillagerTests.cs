@@ -324,4 +324,67 @@ public class VillagerTests : Game
         Assert.True(a.myInventory.hasItemInSlot[(int)slot]);
         Assert.Equal(0, Ground.GetNumberOfStoredItems(Item.Hammer));
     }
+
+    [Fact]
+    public void AVisitorAsksForAGoodThatOnlyTheStoresCanGive()
+    {
+        Random.InitState(7);
+        Play();
+        Place(Building.Storehouse, true);
+        BuildingInstance bonfire = Bonfire();
+        Workers.visitorChance = 1f;
+        DayNightController clock = GameController.GetInstance().dayNightControllerInstance;
+        const string box = "HUD/AcceptIgnoreRejectBox/Popup/";
+        AIAgent v = null;
+        // the clock moved on to the day: the one with the talk pin; to dusk: the day is over
+        void Day()
+        {
+            clock.currentCycleTime = clock.cycleLength * clock.dayStart;
+            RunUntil(() => (v = Object.FindObjectsOfType<AIAgent>().FirstOrDefault(a => a.pin.talkObj.activeInHierarchy)) != null, 30);
+        }
+        void Dusk()
+        {
+            clock.currentCycleTime = clock.cycleLength * clock.duskStart;
+            Headless.RunFrame();
+        }
+
+        // by day a stranger comes to the bonfire with the talk pin; its pin opens its request and pauses the game
+        Day();
+        Assert.DoesNotContain(v, All());
+        Assert.True(Vector3.Distance(bonfire.transform.position, v.transform.position) < 1f);
+        Press(v.pin.gameObject);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal("I have been wandering the lands ever since my ship sank. Can you spare some wine?", Find(box + "Text").GetComponent<Text>().text);
+        Assert.Equal(Workers.visitorRequestQuantity + " Wine", Find(box + "Accept/AcceptText").GetComponent<Text>().text);
+        // no wine in store: Accept is refused; Ignore closes the box and the visitor stays
+        Assert.False(Find(box + "Accept").GetComponent<Button>().interactable);
+        Click(box + "Ignore");
+        Assert.Equal(1f, Time.timeScale);
+        Headless.RunFrames(30);
+        Assert.True(v.gameObject.activeSelf);
+
+        // wine in store: Accept takes it, the visitor leaves an item on the ground, thanks and goes
+        Ground.AddResource(Resource.Wine, 8);
+        Press(v.pin.gameObject);
+        Click(box + "Accept");
+        Assert.Equal(8 - Workers.visitorRequestQuantity, Ground.GetTotalResourceQuantity(Resource.Wine));
+        Assert.NotNull(GameController.GetInstance().GetDroppedLoot());
+        Assert.False(v.gameObject.activeSelf);
+        RunUntil(() => Messages.GetInstance().go.activeSelf, 30);
+        Assert.Equal("I have left something for you that I found on my journey.", Find("HUD/Messages/Popup/Text").GetComponent<Text>().text);
+        Click("HUD/Messages/Popup/OK");
+
+        // the next one, ignored, leaves at dusk; the one after, rejected, leaves at once
+        Dusk();
+        Day();
+        Press(v.pin.gameObject);
+        Click(box + "Ignore");
+        Dusk();
+        Assert.False(v.gameObject.activeSelf);
+        Day();
+        Press(v.pin.gameObject);
+        Click(box + "Reject");
+        Assert.False(v.gameObject.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+    }
 }
