@@ -43,6 +43,7 @@ public class DayNightMusic : MonoBehaviour
 
     void OnDestroy()
     {
+       soundTrackState.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
        soundTrackState.release();
     }
 

@@ -41,6 +41,7 @@ public class MusicPlayer : MonoBehaviour
 
     private void OnDisable()
     {
+        soundTrackState.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
         soundTrackState.release();
     }
 

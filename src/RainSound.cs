@@ -22,6 +22,7 @@ public class RainSound : MonoBehaviour
 
     void OnDestroy()
     {
+        soundTrackState.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
         soundTrackState.release();
     }
 

@@ -22,6 +22,7 @@ public class SnowSound : MonoBehaviour
 
     void OnDestroy()
     {
+        soundTrackState.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
         soundTrackState.release();
     }
 

@@ -155,6 +155,7 @@ public class WorldMusic : MonoBehaviour
 
     private void OnDestroy()
     {
+        soundTrackState.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
         soundTrackState.release();
     }
 

@@ -171,7 +171,7 @@ public static class GameScene
         gc.fog.clouds = SpriteNode("Clouds", gc.fog.transform).gameObject;
         gc.fog.snowSystem = gc.snow;
         gc.fog.rainSystem = gc.rain;
-        gc.fog.cloudMat = new Material();
+        gc.fog.cloudMat = new Material(Shader.Find("Sprites/Default"));
         gc.fog.fogCurve = linear;
         gc.fog.cloudCurve = linear;
         // cold at night and at dawn, mild by day

@@ -15,7 +15,7 @@ public static class GameScenePrefabs
     {
         if (blank == null)
         {
-            blank = new Sprite();
+            blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
             blank.name = "Blank";
         }
         return blank;

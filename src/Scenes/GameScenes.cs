@@ -53,7 +53,7 @@ public static class GameScenes
     {
         GameObject panel = Panel(name, parent, false);
         PlayableDirector director = panel.AddComponent<PlayableDirector>();
-        director.duration = CutsceneLength;
+        director.playableAsset = Timeline(CutsceneLength);
         foreach (TLine line in System.Enum.GetValues(typeof(TLine)))
         {
             TText text = Label(line.ToString(), panel.transform).gameObject.AddComponent<TText>();

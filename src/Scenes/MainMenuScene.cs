@@ -37,7 +37,7 @@ public static class MainMenuScene
         menu.clickSoundSmall = ClickSmall;
         menu.audioListener = cam.transform;
         menu.startGamePlayable = new GameObject("StartGameTimeline").AddComponent<PlayableDirector>();
-        menu.startGamePlayable.duration = 3;
+        menu.startGamePlayable.playableAsset = Timeline(3);
 
         menu.mainMenu = Panel("Menu", root, true);
         Transform m = menu.mainMenu.transform;

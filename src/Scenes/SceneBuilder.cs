@@ -1,6 +1,7 @@
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.Timeline;
 using UnityEngine.UI;
 
 // Builds a scene's objects in code, as the scene files of the editor would hold them: art is left blank.
@@ -64,6 +65,15 @@ public static class SceneBuilder
         GameObject go = new GameObject(name);
         go.AddComponent<RectTransform>();
         return go.AddComponent<Canvas>();
+    }
+
+    // A timeline asset of a fixed length, for a director to play.
+    public static TimelineAsset Timeline(double length)
+    {
+        TimelineAsset timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+        timeline.durationMode = TimelineAsset.DurationMode.FixedLength;
+        timeline.fixedDuration = length;
+        return timeline;
     }
 
     // Sets a field the editor serializes, private ones included.

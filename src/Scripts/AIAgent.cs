@@ -155,7 +155,9 @@ public class AIAgent : MonoBehaviour{
             myAnimator.SetTrigger(StringHashID.Idle);
 
             if(loadedData.isExecutingAction) {
-                CheckActionCondition(loadedData.currentActionType, loadedData.myJob);
+                if(CheckActionCondition(loadedData.currentActionType, loadedData.myJob)) {
+                    ExecuteAction();
+                }
             } else {
                 if(CheckActionCondition(GoapActions.Rest, Jobs.Builder)) {
                     ExecuteAction();

@@ -182,7 +182,7 @@ public class DetectGamepad : MonoBehaviour
                     }
                     else
                     {
-                        if (isGamepadConnected)
+                        if (isGamepadConnected && i == joystickNames.Length - 1)
                         {
                             RemoveGamePadUI();
                             isGamepadConnected = false;
@@ -190,6 +190,12 @@ public class DetectGamepad : MonoBehaviour
                         }
                     }
                 }
+            }
+            else if (isGamepadConnected)
+            {
+                RemoveGamePadUI();
+                isGamepadConnected = false;
+                Debug.Log("Controller is disconnected.");
             }
         }
     }

@@ -119,13 +119,18 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        internal void Stop()
+        public RESULT stop(STOP_MODE mode)
         {
+            if (state == null || state.released && !state.playing)
+            {
+                return RESULT.ERR_INVALID_HANDLE;
+            }
             state.playing = false;
             if (state.released)
             {
                 FMODUnity.RuntimeManager.Instances.Remove(this);
             }
+            return RESULT.OK;
         }
     }
 
@@ -164,7 +169,7 @@ namespace FMOD.Studio
             {
                 foreach (EventInstance instance in FMODUnity.RuntimeManager.Instances.ToArray())
                 {
-                    instance.Stop();
+                    instance.stop(stopMode);
                 }
             }
             UnityEngine.Debug.Log("[FMOD] stop all events on " + state.path);

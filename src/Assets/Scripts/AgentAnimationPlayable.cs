@@ -15,22 +15,28 @@ public class AgentAnimationPlayable : MonoBehaviour
 
     void OnDisable()
     {
-        playableGraph.Destroy();
+        if (playableGraph.IsValid())
+        {
+            playableGraph.Destroy();
+        }
     }
 
 
     void PlayIdleAnimation()
     {
+        OnDisable();
         AnimationPlayableUtilities.PlayClip(GetComponent<Animator>(), idleAnimation, out playableGraph);
     }
 
     void PlayWalkAnimation()
     {
+        OnDisable();
         AnimationPlayableUtilities.PlayClip(GetComponent<Animator>(), walkAnimation, out playableGraph);
     }
 
     void PlayDeathAnimation()
     {
+        OnDisable();
         AnimationPlayableUtilities.PlayClip(GetComponent<Animator>(), deathAnimation, out playableGraph);
     }
 

@@ -10,8 +10,15 @@ public class PeriodicShake : MonoBehaviour
 
     public bool test = false;
 
+    Vector3 originalCamPos;
+    bool isShaking;
+
     public void PlayShake(){
         StopAllCoroutines();
+        if (isShaking)
+        {
+            Camera.main.transform.position = originalCamPos;
+        }
         StartCoroutine("Shake");
     }
 
@@ -30,7 +37,8 @@ public class PeriodicShake : MonoBehaviour
         float randomStartX = Random.Range(-1000.0f, 1000.0f);
         float randomStartY = Random.Range(-1000.0f, 1000.0f);
      
-        Vector3 originalCamPos = Camera.main.transform.position;
+        originalCamPos = Camera.main.transform.position;
+        isShaking = true;
      
         while (elapsed < duration)
         {
@@ -51,5 +59,6 @@ public class PeriodicShake : MonoBehaviour
         }
      
         Camera.main.transform.position = originalCamPos;
+        isShaking = false;
     }
 }

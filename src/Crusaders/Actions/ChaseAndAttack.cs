@@ -82,6 +82,7 @@ public class ChaseAndAttack : GoapAction
         {
             FlowField.GetInstance().jobHandles[flowFieldKey].Complete();
             mAgent.myAnimator.SetBool(StringHashID.Walk, true);
+            shortestDistance = 1000f;
             foreach (AIAgent enemy in enemies)
             {
                 distance = (mAgent.transform.position - enemy.transform.position).sqrMagnitude;
@@ -139,7 +140,7 @@ public class ChaseAndAttack : GoapAction
                 {
                     mAgent.myAnimator.SetTrigger(StringHashID.AttackSpear);
                     yield return new WaitForSeconds(0.5f);
-                    mAgent.myInventory.WeaponAttack(target.transform.position,distance);
+                    mAgent.myInventory.WeaponAttack(target.transform.position,shortestDistance);
                 }
                 else
                 {

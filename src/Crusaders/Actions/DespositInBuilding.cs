@@ -78,7 +78,7 @@ public class DepositInBuilding : GoapAction
                 mAgent.AgentAtDestination();
                 BuildingInstance building = GroundObjectLocations.GetInstance().GetBuildingAtLocation(mAgent.currentX, mAgent.currentY);
                 storageBuildingInstance = building.resourceStorage;
-                if (storageBuildingInstance == null && building.entryPos != null)
+                if (storageBuildingInstance != null && building.entryPos != null)
                 {
                     mAgent.transform.position=building.entryPos.position;
                 }

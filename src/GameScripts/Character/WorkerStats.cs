@@ -260,6 +260,7 @@ public class WorkerStats : MonoBehaviour
         intelligence = num;
         
         skillsLearned = new List<Skills>();
+        maxHealth = mData.health;//DEFAULT
         num = level;
         while (num >= 5)
         {
@@ -270,7 +271,6 @@ public class WorkerStats : MonoBehaviour
         
         currentStomachFill = maxStomachFill;
         myEnergy = maxEnergy;
-        maxHealth = mData.health;//DEFAULT
         myHealth = maxHealth;
         
         if (SpeechBox != null)

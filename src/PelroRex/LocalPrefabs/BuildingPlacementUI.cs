@@ -234,7 +234,7 @@ public class BuildingPlacementUI : MonoBehaviour
 
         if(DetectGamepad.GetInstance().GamepadEnabled() == true)
         {
-            if(mapChunkBuilding != null || ghostBuilding != null || toBuild == Building.Road)
+            if((mapChunkBuilding != null || ghostBuilding != null || toBuild == Building.Road) && toBuild != Building.Bridge)
             {  
                 if(ControllerInput.GetInstance().leftBumperUp == true)
                 {

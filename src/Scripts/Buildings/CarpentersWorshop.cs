@@ -247,7 +247,7 @@ public class CarpentersWorshop : MonoBehaviour, IBuilding
     {
         for (int i = 0; i < craftableItems.Count; i++)
         {
-            if (craftableItems[i] == item)
+            if (craftableItems[i] == item && itemsUnderConstruction[i].currentQuantity > 0)
             {
                 itemsUnderConstruction[i].currentQuantity--;
                 GameController.GetInstance().floatingTextManagerInstance.ShowNewFloatingText(GameController.GetInstance().itemData.GetItemDetails(item).icon, "-", 1, this.transform);

@@ -18,6 +18,7 @@ public class DockBuilding : MonoBehaviour, IBuilding
     public bool isShipSelected;
     public Item selectedShip;
     public int addedFood;
+    Tween shipTween;
     public void OnUpgrade(BuildingInstance building)
     {
     }
@@ -140,7 +141,11 @@ public class DockBuilding : MonoBehaviour, IBuilding
     {
         trandingShipInstance.gameObject.SetActive(true);
         trandingShipInstance.transform.position = new Vector3(-60, trandingShipInstance.transform.position.y, trandingShipInstance.transform.position.z);
-        DOTween.To(() => tradeCooldown, x => tradeCooldown = x, 100, 40).OnUpdate(() =>
+        if (shipTween != null)
+        {
+            shipTween.Kill();
+        }
+        shipTween = DOTween.To(() => tradeCooldown, x => tradeCooldown = x, 100, 40).OnUpdate(() =>
         {
             float normalTime = tradeCooldown/ 100f;
             float newX = shipX.Evaluate(normalTime);

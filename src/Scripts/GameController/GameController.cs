@@ -157,7 +157,7 @@ public class GameController : MonoBehaviour
         }
         dayNightControllerInstance.Initialize(data.gameDays, startOfPhase * dayNightControllerInstance.cycleLength);
         homeData = data.GetHomeData();
-        isCityNamed = true;
+        isCityNamed = !string.IsNullOrEmpty(homeData.cityName);
         questStatus = data.questStatus;
         discoveredResources = data.discoveredResources;
         shipsOnTheSea = data.shipOnTheSea == null || data.shipPathX == null ? null : data.GetShipOnTheSea();

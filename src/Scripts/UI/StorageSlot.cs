@@ -23,6 +23,7 @@ public class StorageSlot : MonoBehaviour
             if (resourceInstance != null)
             {
                 Destroy(resourceInstance.gameObject);
+                resourceInstance = null;
             }
         }
         else

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Playables (PlayableDirector, PlayableGraph, AnimationPlayableUtilities): a director runs for its duration in game time.
+// Stand-in for UnityEngine.Playables (PlayableDirector, PlayableAsset, PlayableGraph, AnimationPlayableUtilities) and UnityEngine.Timeline's
+// TimelineAsset: a director runs for the duration of its asset in game time.
 using System;
 
 namespace UnityEngine.Playables
@@ -13,17 +14,17 @@ namespace UnityEngine.Playables
     // Update); then it stops, goes back to time 0 and raises `stopped` with itself. Stop does the same at once.
     public class PlayableDirector : MonoBehaviour
     {
-        [SerializeField] private double durationState;
         private double timeState;
         private PlayState stateValue = PlayState.Paused;
 
         public event Action<PlayableDirector> stopped;
 
-        // Headless there is no timeline asset to read the length from: the scene or test sets it.
+        public PlayableAsset playableAsset { get; set; }
+
+        // The length of the asset it plays.
         public double duration
         {
-            get { return durationState; }
-            set { durationState = value; }
+            get { return playableAsset == null ? 0 : playableAsset.duration; }
         }
 
         public double time
@@ -63,10 +64,18 @@ namespace UnityEngine.Playables
                 return;
             }
             timeState += Time.deltaTime;
-            if (timeState >= durationState)
+            if (timeState >= duration)
             {
                 Stop();
             }
+        }
+    }
+
+    public abstract class PlayableAsset : ScriptableObject
+    {
+        public virtual double duration
+        {
+            get { return 0; }
         }
     }
 
@@ -97,6 +106,27 @@ namespace UnityEngine.Playables
         public static void PlayClip(Animator animator, AnimationClip clip, out PlayableGraph graph)
         {
             graph = PlayableGraph.Create();
+        }
+    }
+}
+
+namespace UnityEngine.Timeline
+{
+    // A timeline: headless it has no tracks, only its length.
+    public class TimelineAsset : Playables.PlayableAsset
+    {
+        public enum DurationMode
+        {
+            BasedOnClips,
+            FixedLength
+        }
+
+        public DurationMode durationMode { get; set; }
+        public double fixedDuration { get; set; }
+
+        public override double duration
+        {
+            get { return durationMode == DurationMode.FixedLength ? fixedDuration : 0; }
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's rendering types (Sprite, Material, Renderer, SpriteRenderer, LineRenderer, TrailRenderer, Light): the state a script sets, nothing drawn.
+// Stand-in for UnityEngine's rendering types (Sprite, Texture2D, Shader, Material, Renderer, SpriteRenderer, LineRenderer, TrailRenderer, Light): the state a script sets, nothing drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,10 +6,43 @@ namespace UnityEngine
     // An image asset; a headless run only names it.
     public class Sprite : Object
     {
+        Sprite()
+        {
+        }
+
+        // Sprites are made from a texture's area; headless nothing is cut out.
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite();
+        }
+    }
+
+    public class Texture2D : Object
+    {
+        public Texture2D(int width, int height)
+        {
+        }
+    }
+
+    // A shader is only named: Find gives one for any name, as no shader is compiled headless.
+    public class Shader : Object
+    {
+        Shader()
+        {
+        }
+
+        public static Shader Find(string name)
+        {
+            return new Shader { name = name };
+        }
     }
 
     public class Material : Object
     {
+        public Material(Shader shader)
+        {
+        }
+
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public void SetFloat(string name, float value)

@@ -128,6 +128,10 @@ public class AgentInventory : MonoBehaviour
         }
         else
         { // carried type isn't the same as the one to be added.. Its either empty or different resources . Either way override
+            if (resourcesOnCharacter[(int)carriedType] != null)
+            {
+                resourcesOnCharacter[(int)carriedType].SetActive(false);
+            }
             carriedType = type;
             if (carryCap > quantity)
             {

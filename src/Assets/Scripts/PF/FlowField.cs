@@ -203,9 +203,7 @@ public class FlowField : MonoBehaviour
         }
         foreach (Result result in flowFields)
         {
-            result.costField.Dispose();
-            result.integrationField.Dispose();
-            result.vectorField.Dispose();
+            result.Clear();
         }
     }
     public static FlowField GetInstance()
@@ -257,7 +255,9 @@ public class FlowField : MonoBehaviour
                     && keys[i].buildingInstance == buildingInstance
                     && keys[i].buildingType == buildingType
                     && keys[i].resourceType == resourceType
-                    && keys[i].itemType == itemType)
+                    && keys[i].itemType == itemType
+                    && lootLocations[i] == tileXY
+                    && randomBuildings[i] == randomBuildingInstance)
                 {
                     if (isDirty[i])
                     {

@@ -136,6 +136,7 @@ public class ChangeItemUI : MonoBehaviour {
             if(GameController.GetInstance().groundObjectInstance.dropInstance.myType == type) {
                 mAgent.myInventory.AddItem(type, mAgent);
                 GameController.GetInstance().groundObjectInstance.DestroyLoot();
+                workerDetails.CancelChangeItem();
                 return;
             }
         }

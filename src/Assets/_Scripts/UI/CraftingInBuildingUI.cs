@@ -70,6 +70,10 @@ public class CraftingInBuildingUI : MonoBehaviour {
             
         }
 
+        if (storedItemData == null) {
+            return;
+        }
+
         itemName.text = LocalizationController.GetInstance().currentLanguageData.GetLocalizedItemName(currentSelection);
         ItemDetails deets = GameController.GetInstance().itemData.GetItemDetails(currentSelection);
 

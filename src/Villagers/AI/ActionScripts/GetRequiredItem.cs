@@ -33,18 +33,6 @@ public class GetRequiredItem : GoapAction
             slotTaken = ItemSlots.RightHand;
         }
 
-        if (mAgent.myInventory.hasItemInSlot[(int)slotTaken])
-        {
-            Item item = mAgent.myInventory.GetSlotItem(slotTaken);
-            if (GameController.GetInstance().itemData.IsOfType(item, requiredItem))
-            { 
-                return false;
-            }
-            else
-            {
-                mAgent.myInventory.SendItemFromInvenetoryToStorage(item, slotTaken, mAgent);
-            }
-        }
         Building buildingToFind = Building.Bonfire;
         if (requiredItem == ItemType.Torch)
         {
@@ -57,6 +45,19 @@ public class GetRequiredItem : GoapAction
         if(!GroundObjectLocations.GetInstance().IsBuildingOfTypeConstructed(buildingToFind))
         {
             return false;
+        }
+
+        if (mAgent.myInventory.hasItemInSlot[(int)slotTaken])
+        {
+            Item item = mAgent.myInventory.GetSlotItem(slotTaken);
+            if (GameController.GetInstance().itemData.IsOfType(item, requiredItem))
+            { 
+                return false;
+            }
+            else
+            {
+                mAgent.myInventory.SendItemFromInvenetoryToStorage(item, slotTaken, mAgent);
+            }
         }
 
         flowFieldKey = FlowField.GetInstance().GetFlowField(FlowFieldType.buildingType,

@@ -8,6 +8,7 @@ public class GoToSleepAction : GoapAction
     private AIAgent mAgent;
     Jobs mJob;
     int flowFieldKey;
+    HutBuilding usedHut;
     #endregion
     public GoToSleepAction(AIAgent agent, GoapActions type)
     {
@@ -44,6 +45,11 @@ public class GoToSleepAction : GoapAction
     public void OnExit()
     {
         mAgent.StopAllCoroutines();
+        if (usedHut != null)
+        {
+            usedHut.StopUsing();
+            usedHut = null;
+        }
         mAgent.Show(true);
     }
 
@@ -69,14 +75,16 @@ public class GoToSleepAction : GoapAction
         }
         mAgent.myAnimator.SetBool(StringHashID.Walk, false);
         yield return new WaitForSeconds(0.1f);
-        mAgent.GetHome().hut.StartUsing();
+        usedHut = mAgent.GetHome().hut;
+        usedHut.StartUsing();
         mAgent.Show(false);
         JobDetails jobData = GameController.GetInstance().jobData.mJobsData[(int)mJob];
         while (!jobData.canWork[(int)mAgent.myManager.GetDayPhase()])
         {
             yield return new WaitForSeconds(2f);
         }
-        mAgent.GetHome().hut.StopUsing();
+        usedHut.StopUsing();
+        usedHut = null;
         mAgent.Show(true);
         yield return new WaitForSeconds(0.1f);
         mAgent.OnFinishAction(myType, 0);

@@ -452,7 +452,7 @@ public class AnimalManager : MonoBehaviour, ICharacterManager
                 int posX = (int)item.transform.position.x;
                 int posZ = (int)item.transform.position.z;
 
-                if (posX > 0 && posZ > 0 && posX < mPositions.GetLength(0) && posZ < mPositions.GetLength(1))
+                if (posX >= 0 && posZ >= 0 && posX < mPositions.GetLength(0) && posZ < mPositions.GetLength(1))
                 {
                     ++mPositions[posX, posZ];
                 }

@@ -277,6 +277,10 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
     //the good is given: the visitor thanks, the wanderer leaves an item found on the way, and goes
     void OnVisitorAccept()
     {
+        if (mVisitor == null)
+        {
+            return;
+        }
         GroundObjectLocations.GetInstance().DeductResource(mRequestedGoods[mVisitorRequest], visitorRequestQuantity);
         if (mThanks[mVisitorRequest] == Messages.Message.I_have_left_something_for_you_that_I_found_in_my_journey)
         {
@@ -288,6 +292,10 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
 
     void VisitorLeaves()
     {
+        if (mVisitor == null)
+        {
+            return;
+        }
         RemoveWorker(mVisitor);
         mVisitor = null;
     }

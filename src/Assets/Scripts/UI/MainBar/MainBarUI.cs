@@ -127,7 +127,7 @@ public class MainBarUI : MonoBehaviour
         
         Debug.Log("change main menu option "+selected.ToString());
 
-        if (currentOption == selected && building == mSelectedBuilding)
+        if (currentOption == selected && building == mSelectedBuilding && (agent == null || agent == workerDetails.GetCurrent()))
         {
             currentOption = MainBarOptions.None;            
         }

@@ -22,6 +22,7 @@ public class MessageBox : MonoBehaviour
 
     public void Show(string msg, string speaker, AIAgent agent)
     {
+        StopAllCoroutines();
         msgText.text = msg;
         speakerText.text = speaker;
         portrait.GeneratePortrait(agent);

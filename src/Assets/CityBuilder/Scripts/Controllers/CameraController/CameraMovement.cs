@@ -163,7 +163,8 @@ public class CameraMovement : MonoBehaviour
     {
         m_Plane = new Plane(Vector3.up, Vector3.zero);
 
-        rotX = tilter.transform.rotation.x;
+        rotX = -tilter.transform.localEulerAngles.x;
+        mRotY = rotX;
 
         if (PlayerPrefs.HasKey(Settings.cameraSensitivity))
         {

@@ -132,6 +132,11 @@ public class Pillage : GoapAction
                 }
             }
         }
+        if (!found)
+        {
+            mAgent.OnFinishAction(myType, 0);
+            yield break;
+        }
         targetStorage.RemoveResouceFromStorage(mostResource, 1);
 
         AIAgent mon = WorkerManager.GetInstance().GetRandomWorker(false, Jobs.Builder);

@@ -80,7 +80,7 @@ public class BloodOnGround : MonoBehaviour
             obj.DOFade(alpha, time);
             obj.transform.DOScale(maxScale, time);
 
-            obj.DOFade(1f, 200f).SetDelay(time + 5f).OnComplete(() =>
+            obj.DOFade(0f, 200f).SetDelay(time + 5f).OnComplete(() =>
             {
                 obj.gameObject.SetActive(false);
                 disabledBlood.Add(obj);

@@ -1,5 +1,6 @@
 using UnityEngine;
 
+[ExecuteInEditMode]
 public class ScaleWithCameraZoom : MonoBehaviour
 {
     public float minScale = 0.01f;
@@ -8,7 +9,6 @@ public class ScaleWithCameraZoom : MonoBehaviour
     [Range(0, 1)]
     public float scaleLevel;
 
-    [ExecuteInEditMode]
     void LateUpdate()
     {
         scaleLevel = CameraMovement.CurrentZoom;

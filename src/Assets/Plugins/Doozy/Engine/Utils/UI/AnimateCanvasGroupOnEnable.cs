@@ -7,6 +7,8 @@ public class AnimateCanvasGroupOnEnable : MonoBehaviour
     public CanvasGroup canvas;
     public Image image;
 
+    Tweener moveTween;
+
     private void OnEnable()
     {
         if (image != null)
@@ -20,9 +22,14 @@ public class AnimateCanvasGroupOnEnable : MonoBehaviour
 
         canvas.DOFade(1f, 0.3f).SetDelay(0.2f).SetEase(Ease.InQuint).SetUpdate(true).OnComplete(()=>canvas.interactable = true);
 
+        if (moveTween != null)
+        {
+            moveTween.Kill(true);
+        }
+
         var position = canvas.transform.position.y;
         canvas.transform.position = new Vector3(canvas.transform.position.x, canvas.transform.position.y - 100f, canvas.transform.position.z);
 
-        canvas.transform.DOMoveY(position, 0.3f).SetDelay(0.2f).SetEase(Ease.InQuint).SetUpdate(true);
+        moveTween = canvas.transform.DOMoveY(position, 0.3f).SetDelay(0.2f).SetEase(Ease.InQuint).SetUpdate(true);
     }
 }
