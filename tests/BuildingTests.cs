@@ -140,6 +140,13 @@ public class BuildingTests : Game
         NameTheCity();
         ChooseToBuild(Building.Bridge);
         Assert.False(Placement.rotateLeftButton.activeSelf);
+        // nor do the gamepad's bumpers turn it
+        Input.PressButton("Right Bumper PC");
+        Headless.RunFrame();
+        Input.ReleaseButton("Right Bumper PC");
+        Headless.RunFrame();
+        Assert.True(DetectGamepad.GetInstance().GamepadEnabled());
+        Assert.Equal(0f, Placement.buildingRotation);
         ClickTile(FreeGround(1, 2));
         Assert.Equal(0, Ground.GetNumberOfBuildingsOfType(Building.Bridge, false));
         Vector2Int river = FreeGround(1, 2, 0, TileType.River);
@@ -412,6 +419,9 @@ public class BuildingTests : Game
         Click("BuildingDetailsUI/Constructed/BuildingLevelsUI/Destroy");
         Assert.Null(Ground.GetBuildingAtLocation(at.x, at.y));
         Assert.DoesNotContain(camp, Ground.buildingInstances);
+        // the paths still go round the buildings that stand: their tiles keep the cost that placing gives, the map's size
+        BuildingInstance store = Ground.buildingInstances.First(b => b.myType == Building.Storehouse);
+        Assert.Equal(Ground.groundTiles.Length, Ground.costField[store.x, store.y]);
     }
 
     [Fact]

@@ -113,6 +113,7 @@ public class DockTests : Game
         PlayGame();
         Built(Building.Storehouse, 20, 40);
         Built(Building.Treasury, 24, 40);
+        BuildingInstance empty = Built(Building.Shipyard, 26, 30);
         BuildingInstance shipyard = Built(Building.Shipyard, 20, 30);
         shipyard.crafting.AddItem(Item.Raft);
         BuildingInstance dock = Built(Building.Trading_Dock, 1, 40);
@@ -145,6 +146,7 @@ public class DockTests : Game
         Assert.Single(ship.crew);
         Assert.Equal(villagers - 1, WorkerManager.GetInstance().GetTotalWorkers());
         Assert.Equal(0, shipyard.crafting.itemsUnderConstruction[shipyard.crafting.craftableItems.IndexOf(Item.Raft)].currentQuantity);
+        Assert.Equal(0, empty.crafting.itemsUnderConstruction[empty.crafting.craftableItems.IndexOf(Item.Raft)].currentQuantity);
         Assert.Equal("Raft", Get<Text>(Expedition + "SentShip/ShipName").text);
 
         // with no island chosen the crew make for the nearest, Ithor, and come home with its Sun Stone

@@ -289,6 +289,16 @@ public class HudTests : Game
         Assert.Equal(start.x, Cam.transform.position.x, 1);
         Assert.Equal(start.z, Cam.transform.position.z, 1);
 
+        // a periodic shake started again while it shakes ends where the camera stood
+        PeriodicShake shake = Cam.cam.GetComponent<PeriodicShake>();
+        Vector3 stood = Cam.cam.transform.position;
+        shake.test = true;
+        Headless.RunFrames(5);
+        Assert.NotEqual(stood, Cam.cam.transform.position);
+        shake.test = true;
+        Headless.RunFrames(30);
+        Assert.Equal(stood, Cam.cam.transform.position);
+
         Hold(KeyCode.D, 30);
         Assert.True(Cam.transform.position.x > start.x + 0.5f);
         Cam.transform.position = new Vector3(Cam.maxXpos - 0.2f, 0f, start.z);
@@ -364,6 +374,20 @@ public class HudTests : Game
         Headless.RunFrames(2);
         Assert.False(DetectGamepad.GetInstance().GamepadEnabled());
         Assert.True(Cursor.visible);
+
+        // a pad in the second slot, the first one empty: it is found once and stays connected
+        int found = 0, lost = 0;
+        Application.LogCallback count = (text, trace, type) =>
+        {
+            if (text.StartsWith("Controller")) { if (text.EndsWith("is disconnected.")) lost++; else found++; }
+        };
+        Application.logMessageReceived += count;
+        Time.timeScale = 1f;
+        Input.SetJoystickNames("", "Pad");
+        Headless.RunFrames(100);
+        Application.logMessageReceived -= count;
+        Assert.True(DetectGamepad.GetInstance().GamepadConnected());
+        Assert.Equal((1, 0), (found, lost));
     }
 
     [Fact]

@@ -214,6 +214,20 @@ public class SaveTests : Game
         Assert.True(File.Exists(SlotFile));
     }
 
+    [Fact]
+    public void ACitySavedBeforeItsBonfireBurnsIsNamedOnceItBurns()
+    {
+        SaveANewGame();
+        Start();
+        Click("Menu/Play");
+        Headless.RunFrames(2);
+        Click("SaveSlots/Slot1");
+        RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == GameScenes.Game, 400);
+        Built(Building.Bonfire, 20, 40);
+        NameTheCity("Oslo");
+        Assert.Equal("Oslo", GameController.GetInstance().homeData.cityName);
+    }
+
     // A building finished where it stands, placed as the game places it.
     static BuildingInstance Built(Building type, int x, int y)
     {

@@ -198,6 +198,14 @@ public class VillagerTests : Game
         Assert.Equal(GoapActions.SleepInHut, housed.currentActionType);
         Assert.All(All().Where(a => a != housed), a => Assert.Equal(GoapActions.SleepByBonfire, a.currentActionType));
         Assert.Contains("We need more huts.", Notes());
+
+        // the one asleep in the hut is put out of it: the hut is empty, its smoke stops
+        ParticleSystem smoke = hut.levels[hut.currentLevel].usageParticles[0];
+        RunUntil(() => smoke.isPlaying, 600);
+        if (!occupants.gameObject.activeInHierarchy) Press(hut.SpeechBox.indicator.gameObject);
+        Press(occupants.workerNames[0].workerData.transform.Find("Remove").gameObject);
+        Assert.False(housed.HasHome());
+        RunUntil(() => !smoke.isPlaying, 100);
     }
 
     [Fact]
@@ -323,6 +331,14 @@ public class VillagerTests : Game
         Assert.Equal(Item.Hammer, a.myInventory.GetSlotItem(slot));
         Assert.True(a.myInventory.hasItemInSlot[(int)slot]);
         Assert.Equal(0, Ground.GetNumberOfStoredItems(Item.Hammer));
+
+        // another villager clicked on the ground: the panel shows that one
+        AIAgent other = All().First(x => x != a);
+        Press(other.pin.gameObject);
+        Wait();
+        Assert.Same(other, d.GetCurrent());
+        Assert.True(d.detailsPanel.activeInHierarchy);
+        Assert.Equal(other.myName, d.nameDisplay.text);
     }
 
     [Fact]
@@ -386,5 +402,30 @@ public class VillagerTests : Game
         Click(box + "Reject");
         Assert.False(v.gameObject.activeSelf);
         Assert.Equal(1f, Time.timeScale);
+
+        // the box left open until dusk: the visitor has gone, and Accept takes nothing
+        Dusk();
+        Day();
+        Resource[] goods = { Resource.Food, Resource.Wine, Resource.Skin };
+        foreach (Resource r in goods) Ground.AddResource(r, 10);
+        int[] stored = goods.Select(Ground.GetTotalResourceQuantity).ToArray();
+        Press(v.pin.gameObject);
+        Dusk();
+        Assert.False(v.gameObject.activeSelf);
+        Click(box + "Accept");
+        Assert.Equal(stored, goods.Select(Ground.GetTotalResourceQuantity));
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void ABruteArrivesWithHalfAgainTheHealth()
+    {
+        Random.InitState(31);
+        Play();
+        Headless.RunFrames(30);
+        AIAgent brute = All().Single(a => a.myStats.HasSkill(Skills.Brute));
+        int health = GameController.GetInstance().characterManagerInstance.characterData.GetCharacterData(AgentType.Worker).health;
+        Assert.Equal(health + health / 2, brute.myStats.maxHealth);
+        Assert.Equal(brute.myStats.maxHealth, brute.myStats.myHealth);
     }
 }

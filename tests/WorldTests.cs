@@ -226,6 +226,11 @@ public class WorldTests : Game
         Assert.Equal(95f, Param("event:/Music/Era1", "Era_2"));
         Assert.Equal(0f, Time.timeScale);
         Assert.Contains(RuntimeManager.StartedEvents.Skip(heard), p => p.StartsWith("event:/Characters/") && p.Split('/').Length == 4);
+
+        // another scene: the game's loops, music, ambience, rain and snow, stop with it
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        Headless.RunFrames(2);
+        Assert.Equal(new[] { "event:/Music/MainMenu" }, RuntimeManager.Instances.Where(i => i.IsPlaying).Select(i => i.Path));
     }
 
     // Follows a field's directions from a tile as a villager does, to where it leads.
@@ -266,7 +271,10 @@ public class WorldTests : Game
         Assert.Equal(bonfire, g.buildingsOnTile[byType.x, byType.y]);
         Vector2Int tile = new Vector2Int((int)start.x + 5, (int)start.z - 3);
         Assert.Equal(tile, Follow(flow.GetFlowField(FlowFieldType.tilePos, g.groundTiles, g.buildingsOnTile, tileXY: tile), from));
+        Vector2Int next = new Vector2Int(tile.x - 1, tile.y + 7);
+        Assert.Equal(next, Follow(flow.GetFlowField(FlowFieldType.tilePos, g.groundTiles, g.buildingsOnTile, tileXY: next), from));
         Assert.Equal(width - 1, Follow(flow.GetFlowField(FlowFieldType.mapEdge, g.groundTiles, g.buildingsOnTile), from).x);
+        g.isTileOccupied(width, 40); // a tile just off the map's edge is asked about without an error
         Vector2Int water = Follow(flow.GetFlowField(FlowFieldType.grazing, g.groundTiles, g.buildingsOnTile), from);
         Assert.Contains(g.groundTiles[water.x, water.y], new[] { TileType.Lake, TileType.River });
         Headless.RunFrames(5);
