@@ -784,11 +784,11 @@ public class GroundObjectLocations : MonoBehaviour
                 {
                     int neighbourX = x - 1;
                     int neighbourY = y - 1;
-                    if (neighbourX >= 0 && neighbourX < xSize && y >= 0 && y < ySize && groundTiles[neighbourX, y] == TileType.Rock)
+                    if (neighbourX >= 0 && neighbourX < xSize && groundTiles[neighbourX, y] == TileType.Rock)
                     {
                         result[i, j] = true;
                     }
-                    if (neighbourY >= 0 && neighbourY < ySize && x >= 0 && x < xSize && groundTiles[x, neighbourY] == TileType.Rock)
+                    if (neighbourY >= 0 && neighbourY < ySize && groundTiles[x, neighbourY] == TileType.Rock)
                     {
                         result[i, j] = true;
                     }
