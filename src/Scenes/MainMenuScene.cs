@@ -144,13 +144,13 @@ public static class MainMenuScene
         slots.mainMenu = menu;
         for (int i = 0; i < slots.buttons.Length; i++)
         {
-            SaveSlotButton b = Add<SaveSlotButton>("Slot" + (i + 1), panel.transform);
-            b.saveSlotMenu = slots;
-            b.saveName = Label("Name", b.transform);
-            b.saveDate = Label("Date", b.transform);
-            b.gameObject.AddComponent<Button>().onClick.AddListener(b.OnClick);
-            b.DeleteButton = Button("Delete", b.transform, b.OnDelete).gameObject;
-            slots.buttons[i] = b;
+            SaveSlotButton button = Add<SaveSlotButton>("Slot" + (i + 1), panel.transform);
+            button.saveSlotMenu = slots;
+            button.saveName = Label("Name", button.transform);
+            button.saveDate = Label("Date", button.transform);
+            button.gameObject.AddComponent<Button>().onClick.AddListener(button.OnClick);
+            button.DeleteButton = Button("Delete", button.transform, button.OnDelete).gameObject;
+            slots.buttons[i] = button;
         }
         GameObject confirmObject = Panel("ConfirmDelete", panel.transform, false);
         ConfirmDeleteSave confirm = confirmObject.AddComponent<ConfirmDeleteSave>();

@@ -52,12 +52,12 @@ public static class SceneBuilder
         GameObject go = Node(name, parent);
         go.AddComponent<RectTransform>();
         go.AddComponent<Image>();
-        Button b = go.AddComponent<Button>();
+        Button button = go.AddComponent<Button>();
         if (onClick != null)
         {
-            b.onClick.AddListener(onClick);
+            button.onClick.AddListener(onClick);
         }
-        return b;
+        return button;
     }
 
     public static Canvas Canvas(string name)
