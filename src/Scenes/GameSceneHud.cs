@@ -84,9 +84,9 @@ public class GameSceneHud
         {
             mainBar.mainBarButtons[(int)option] = MainBarButton(option.ToString(), bar, option, cam);
         }
-        GameObject pulse = Img("Pulse", mainBar.mainBarButtons[(int)MainBarOptions.Build].transform).gameObject;
+        Image pulse = Img("Pulse", mainBar.mainBarButtons[(int)MainBarOptions.Build].transform);
         mainBar.buildMainBar = mainBar.mainBarButtons[(int)MainBarOptions.Build].gameObject.AddComponent<BuildButtonMainBar>();
-        Wire(mainBar.buildMainBar, "pulse", pulse.GetComponent<Image>());
+        Wire(mainBar.buildMainBar, "pulse", pulse);
         Wire(mainBar.buildMainBar, "maxCounter", 10);
 
         BuildBuildMenu(root, cam);
@@ -672,9 +672,9 @@ public class GameSceneHud
         city.portrait = Portrait(city.go.transform, pictures);
         Button("Accept", city.go.transform, city.Accept);
 
-        GameObject quest = Panel("CurrentQuest", root, true);
-        this.quest = quest.AddComponent<DisplayCurrentQuestText>();
-        this.quest.questDisplay = Txt("Quest", quest.transform);
+        GameObject questHolder = Panel("CurrentQuest", root, true);
+        quest = questHolder.AddComponent<DisplayCurrentQuestText>();
+        quest.questDisplay = Txt("Quest", questHolder.transform);
 
         GameObject saveHolder = Panel("SaveIndicator", root, true);
         saveIndicator = saveHolder.AddComponent<SaveIndicator>();
