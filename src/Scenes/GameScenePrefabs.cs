@@ -300,8 +300,7 @@ public static class GameScenePrefabs
         building.myType = type;
 
         building.constructionSite = SpriteNode("ConstructionSite", go.transform).gameObject;
-        ParticleSystem smoke = Add<ParticleSystem>("Smoke", go.transform);
-        building.smokeParticles = new[] { smoke };
+        building.smokeParticles = new[] { Add<ParticleSystem>("Smoke", go.transform) };
 
         LevelData data = Levels(type);
         building.levels = new BuildingLevel[data.effectiveness.Length];
