@@ -683,7 +683,7 @@ public class AIAgent : MonoBehaviour{
 
     public bool CanUseItem(ItemSlots slot, Jobs myJob, Item type) {
         ItemDetails data = GameController.GetInstance().itemData.GetItemDetails(type);
-        if((ItemSlots)data.slotTaken != slot) {
+        if(data.slotTaken != slot) {
             return false;
         }
         if(!GameController.GetInstance().jobData.CanAcceptItem(myJob, type, data.slotTaken)) {
@@ -691,7 +691,7 @@ public class AIAgent : MonoBehaviour{
         }
         bool skill = true;
         if(data.requiresSkill) {
-            Skills neededSkill = (Skills)data.requiredSkill;
+            Skills neededSkill = data.requiredSkill;
             skill = myStats.HasSkill(neededSkill);
         }
         if(!skill) {
