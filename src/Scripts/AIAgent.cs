@@ -443,8 +443,8 @@ public class AIAgent : MonoBehaviour{
         mCurrentSpeed = myStats.GetCurrentWalkSpeed() * speedMultiplier;
         myAnimator.SetFloat(StringHashID.WalkMultiplier, speedMultiplier);
 
-        float distance = Time.deltaTime;
-        Vector3 newPos = Vector3.MoveTowards(current, actualNextStep, distance * mCurrentSpeed);
+        float deltaTime = Time.deltaTime;
+        Vector3 newPos = Vector3.MoveTowards(current, actualNextStep, deltaTime * mCurrentSpeed);
         newPos.y = 0.0f;
         transform.position = newPos;
 
@@ -456,17 +456,17 @@ public class AIAgent : MonoBehaviour{
 
         if (actualNextStep.x > current.x + 0.5f){
             if (flip > -0.2f){
-                flip -= distance;
+                flip -= deltaTime;
             }
 
         } else if (actualNextStep.z < current.z - 0.5f){
             if (flip > -0.2f){
-                flip -= distance;
+                flip -= deltaTime;
             }
 
         } else {
             if (flip < 0.2f){
-                flip += distance;
+                flip += deltaTime;
             }
 
         }
@@ -532,23 +532,23 @@ public class AIAgent : MonoBehaviour{
 
     BuildingInstance GetBuildingToAssign(Jobs newJob) {
         BuildingInstance newBuilding = null;
-        int low = int.MaxValue;
+        int fewestWorkers = int.MaxValue;
         foreach(BuildingInstance b in GroundObjectLocations.GetInstance().buildingInstances) {
             BuildingDetails buildingData = GameController.GetInstance().buildingData.GetBuildingData(b.myType);
             if(buildingData.buildingJob == newJob) {
                 if(newBuilding == null) {
                     newBuilding = b;
                 }
-                int c = 0;
+                int assignedWorkers = 0;
                 for(int j = 0; j < WorkerManager.GetInstance().mWorkers.Length; j++) {
                     foreach(AIAgent agent in WorkerManager.GetInstance().mWorkers[j]) {
                         if(agent.assignedBuilding == b) {
-                            c++;
+                            assignedWorkers++;
                         }
                     }
                 }
-                if(c < low) {
-                    low = c;
+                if(assignedWorkers < fewestWorkers) {
+                    fewestWorkers = assignedWorkers;
                     newBuilding = b;
                 }
             }
