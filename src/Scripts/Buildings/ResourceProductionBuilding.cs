@@ -108,17 +108,17 @@ public class ResourceProductionBuilding : MonoBehaviour, IBuilding
         if (currentlyStored > 0)
         {
             //get from stored given carry capacity of villager
-            bool isPresent = agent.myStats.HasSkill(Skills.BeastOfBurden);
-            int MaxCapacity = agent.myStats.mData.carryCapacity;
-            int agentCarryCapacity = agent.myInventory.GetCarryCapacity(isPresent, MaxCapacity);
+            bool isBeastOfBurden = agent.myStats.HasSkill(Skills.BeastOfBurden);
+            int baseCapacity = agent.myStats.mData.carryCapacity;
+            int agentCarryCapacity = agent.myInventory.GetCarryCapacity(isBeastOfBurden, baseCapacity);
             if (agentCarryCapacity > currentlyStored)
             {
-                agent.myInventory.AddResource(toProduce, currentlyStored, isPresent, MaxCapacity);
+                agent.myInventory.AddResource(toProduce, currentlyStored, isBeastOfBurden, baseCapacity);
                 currentlyStored = 0;
             }
             else
             {
-                agent.myInventory.AddResource(toProduce, agentCarryCapacity, isPresent, MaxCapacity);
+                agent.myInventory.AddResource(toProduce, agentCarryCapacity, isBeastOfBurden, baseCapacity);
                 currentlyStored -= agentCarryCapacity;
             }
         }

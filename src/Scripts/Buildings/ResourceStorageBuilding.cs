@@ -107,8 +107,8 @@ public class ResourceStorageBuilding : MonoBehaviour, IBuilding
                     int haveNumber = displaySlots[i].currentNumber;
                     if (haveNumber >= leftToDeduct)
                     {
-                        int toAdd = haveNumber - leftToDeduct;
-                        displaySlots[i].UpdateResource(type, toAdd);
+                        int leftInSlot = haveNumber - leftToDeduct;
+                        displaySlots[i].UpdateResource(type, leftInSlot);
                         leftToDeduct = 0;
                         break;
                     }
