@@ -78,8 +78,7 @@ public class TradeUI : MonoBehaviour
 
     private void Update()
 	{
-		float value = dBuilding.tradeCooldown / 100f;
-		progressBar.value = value;
+		progressBar.value = dBuilding.tradeCooldown / 100f;
         progressBar.maxValue = 1f;
 	}
     public bool CanTrade()
