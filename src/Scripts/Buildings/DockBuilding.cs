@@ -79,8 +79,7 @@ public class DockBuilding : MonoBehaviour, IBuilding
         List<WorkerData> workers = new List<WorkerData>();
         for (int i = 0; i < occupants.Count; i++)
         {
-            WorkerData data = new WorkerData(occupants[i], Jobs.ShipCrew);
-            workers.Add(data);
+            workers.Add(new WorkerData(occupants[i], Jobs.ShipCrew));
         }
         ship.crew= workers;
         //remove all occupants as workers
