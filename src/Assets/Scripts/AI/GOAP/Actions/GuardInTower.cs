@@ -29,7 +29,7 @@ public class GuardInTower : GoapAction
 
 
         bool hasWeapon = false;
-        if (mAgent.myInventory.hasItemInSlot[0])
+        if (mAgent.myInventory.hasItemInSlot[(int)ItemSlots.RightHand])
         {
             Item item = mAgent.myInventory.GetSlotItem(ItemSlots.RightHand);
             if (GameController.GetInstance().itemData.IsOfType(item, ItemType.RangedWeapon))
