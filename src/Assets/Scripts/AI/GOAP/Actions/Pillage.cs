@@ -113,21 +113,21 @@ public class Pillage : GoapAction
         yield return new WaitForSeconds(0.4f);
 
         bool found = false;
-        Resource mostResource = Resource.Wood;
+        Resource pillagedResource = Resource.Wood;
         for (int i = 0; i < targetStorage.storedResources.Length; i++)
         {
             if(targetStorage.GetQuantityOfResouce((Resource)i) > 0)
             {
                 if(found == false)
                 {
-                    mostResource = (Resource)i;
+                    pillagedResource = (Resource)i;
                     found = true;
                 }
                 else
                 {
                     if(Random.Range(0f,1f) > 0.5f)
                     {
-                        mostResource = (Resource)i;
+                        pillagedResource = (Resource)i;
                     }
                 }
             }
@@ -137,16 +137,16 @@ public class Pillage : GoapAction
             mAgent.OnFinishAction(myType, 0);
             yield break;
         }
-        targetStorage.RemoveResouceFromStorage(mostResource, 1);
+        targetStorage.RemoveResouceFromStorage(pillagedResource, 1);
 
-        AIAgent mon = WorkerManager.GetInstance().GetRandomWorker(false, Jobs.Builder);
-        if(mon == null)
+        AIAgent worker = WorkerManager.GetInstance().GetRandomWorker(false, Jobs.Builder);
+        if(worker == null)
         {
             Debug.LogError("Random worker is null");
         }
         else
         {
-            Messages.GetInstance().ShowMessage(Messages.Message.The_monsters_are_pillaging_our_stores, mon, Resource.Wood, Building.Bonfire, 0, 0, "", false);
+            Messages.GetInstance().ShowMessage(Messages.Message.The_monsters_are_pillaging_our_stores, worker, Resource.Wood, Building.Bonfire, 0, 0, "", false);
         }
 
         yield return new WaitForSeconds(0.1f);
