@@ -106,19 +106,18 @@ public struct Result : IJob
                 Vector2Int curPos = openSet[i];
                 for (int k = 0; k < moveDirs.Length; k++)
                 {
-                    int dirX = curPos.x + moveDirs[k].x;
-                    int dirY = curPos.y + moveDirs[k].y;
-                    if (IsInsideMap(dirX, dirY))
+                    int neighbourX = curPos.x + moveDirs[k].x;
+                    int neighbourY = curPos.y + moveDirs[k].y;
+                    if (IsInsideMap(neighbourX, neighbourY))
                     {
-                        int index = dirY * width + dirX;
+                        int index = neighbourY * width + neighbourX;
                         int currentIndex = curPos.y * width + curPos.x;
 
                         int cost = costField[index] + integrationField[currentIndex];
                         if (cost < integrationField[index])
                         {
                             integrationField[index] = cost;
-                            Vector2Int op = new Vector2Int(dirX, dirY);
-                            nextSet.Add(op);
+                            nextSet.Add(new Vector2Int(neighbourX, neighbourY));
                         }
                     }
                 }
@@ -157,10 +156,10 @@ public struct Result : IJob
                         if (IsInsideMap(newX, newY))
                         {
                             int index = newY * width + newX;
-                            int myInt = integrationField[index];
-                            if (myInt < min)
+                            int neighbourCost = integrationField[index];
+                            if (neighbourCost < min)
                             {
-                                min = myInt;
+                                min = neighbourCost;
                                 minIndexX = newX;
                                 minIndexY = newY;
                             }
