@@ -25,18 +25,18 @@ public static class OptimizationUtility
         return position.x >= 0 && position.y >= 0 && position.x < gridSize.x && position.y < gridSize.y;
     }
 
-    // the mean offset to the visible agents of the groups standing too close to a, that a's manager steers it away from
-    public static Vector2 FlockSeparation(AIAgent a, params List<AIAgent>[] groups)
+    // the mean offset to the visible agents of the groups standing too close to the agent, that the agent's manager steers it away from
+    public static Vector2 FlockSeparation(AIAgent agent, params List<AIAgent>[] groups)
     {
         Vector2 v = Vector2.zero;
         int nAvoid = 0;
         foreach (List<AIAgent> group in groups)
         {
-            foreach (AIAgent item in group)
+            foreach (AIAgent other in group)
             {
-                if (item.GetIsVisible() && item != a)
+                if (other.GetIsVisible() && other != agent)
                 {
-                    Vector3 vecBetween = item.transform.position - a.transform.position;
+                    Vector3 vecBetween = other.transform.position - agent.transform.position;
                     if (Vector3.SqrMagnitude(vecBetween) < 0.8f)
                     {
                         v.x += vecBetween.x;
