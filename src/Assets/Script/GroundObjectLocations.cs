@@ -9,7 +9,7 @@ public class GroundObjectLocations : MonoBehaviour
     public TileType[,] groundTiles;
     public int[,] costField;
     public BuildingInstance[,] buildingsOnTile;
-    public ChunkType[,] mapChunks = new ChunkType[2, 6];
+    public ChunkType[,] mapChunks = new ChunkType[MapDefinition.chunksX, MapDefinition.chunksZ];
     public List<ResourceInstance> resourceInstances;
     public List<BuildingInstance> buildingInstances,
         bonfireBuildings,
