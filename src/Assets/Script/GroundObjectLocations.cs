@@ -642,27 +642,27 @@ public class GroundObjectLocations : MonoBehaviour
     }
 
     //gets the building at a location
-    public BuildingInstance GetBuildingAtLocation(int a, int b)
+    public BuildingInstance GetBuildingAtLocation(int x, int y)
     {
-        if (a < 0)
+        if (x < 0)
         {
             return null;
         }
-        if(b<0)
+        if(y<0)
         {
             return null;
         }
-        if(a>=buildingsOnTile.GetLength(0))
+        if(x>=buildingsOnTile.GetLength(0))
         {
             return null;
         }
-        if (b >= buildingsOnTile.GetLength(1))
+        if (y >= buildingsOnTile.GetLength(1))
         {
             return null;
         }
-        if (buildingsOnTile[a, b] != null)
+        if (buildingsOnTile[x, y] != null)
         {
-            return buildingsOnTile[a, b];
+            return buildingsOnTile[x, y];
         }
         return null;
     }
@@ -746,15 +746,15 @@ public class GroundObjectLocations : MonoBehaviour
     //Gets an array of bools with each element having a value true if the tile is occupied, and false if the tile is unoccupied
     //This function will also return false if the tile is off the map
     //This function is way more efficient than repeatidly calling isTileOccupied(x, y)
-    public bool[,] isTileOccupied(int a, int b, int SelectionSizeX, int SelectionSizeY)
+    public bool[,] isTileOccupied(int startX, int startY, int SelectionSizeX, int SelectionSizeY)
     {
         bool[,] result = new bool[SelectionSizeX, SelectionSizeY];
         for (int i = 0; i < SelectionSizeX; ++i)
         {
             for (int j = 0; j < SelectionSizeY; ++j)
             {
-                int x = a + i;
-                int y = b + j;
+                int x = startX + i;
+                int y = startY + j;
                 //checks if the tile is on the map, and if there is a building
                 //or rock on the tile
                 if (x >= 0 && x < xSize && y >= 0 && y < ySize)
@@ -778,8 +778,8 @@ public class GroundObjectLocations : MonoBehaviour
         {
             for (int j = 0; j < SelectionSizeY; ++j)
             {
-                int x = a + i;
-                int y = b + j;
+                int x = startX + i;
+                int y = startY + j;
                 if (x >= 0 && x < xSize && y >= 0 && y < ySize)
                 {
                     int neighbourX = x - 1;
@@ -803,11 +803,11 @@ public class GroundObjectLocations : MonoBehaviour
         return result;
     }
 
-    public bool IsWalkable(int a, int b)
+    public bool IsWalkable(int x, int y)
     {
-        if (GetBuildingAtLocation(a, b) != null)
+        if (GetBuildingAtLocation(x, y) != null)
         {
-            if (GetBuildingAtLocation(a, b).myType == Building.Road || GetBuildingAtLocation(a, b).myType == Building.Bridge)
+            if (GetBuildingAtLocation(x, y).myType == Building.Road || GetBuildingAtLocation(x, y).myType == Building.Bridge)
             {
                 return true;
             }
