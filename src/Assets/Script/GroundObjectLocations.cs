@@ -538,10 +538,9 @@ public class GroundObjectLocations : MonoBehaviour
             {
 
 
-                GameObject tempGameObject = new GameObject("displayConstructionResource");
-                tempGameObject.transform.position = new Vector3(x + i - offsetX + 0.5f, 0.2f, y + j - offsetY + 0.5f);
-                StorageSlot tempstorageSlot = tempGameObject.AddComponent<StorageSlot>();
-                list.Add(tempstorageSlot);
+                GameObject slotObject = new GameObject("displayConstructionResource");
+                slotObject.transform.position = new Vector3(x + i - offsetX + 0.5f, 0.2f, y + j - offsetY + 0.5f);
+                list.Add(slotObject.AddComponent<StorageSlot>());
                 buildingsOnTile[x + i - offsetX, y + j - offsetY] = buildingInstances[buildingInstances.Count - 1];
             }
         }
