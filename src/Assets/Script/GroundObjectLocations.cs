@@ -9,7 +9,7 @@ public class GroundObjectLocations : MonoBehaviour
     public TileType[,] groundTiles;
     public int[,] costField;
     public BuildingInstance[,] buildingsOnTile;
-    public ChunkType[,] mapChunks = new ChunkType[2, 6];
+    public ChunkType[,] mapChunks = new ChunkType[MapDefinition.chunksX, MapDefinition.chunksZ];
     public List<ResourceInstance> resourceInstances;
     public List<BuildingInstance> buildingInstances,
         bonfireBuildings,
@@ -538,10 +538,9 @@ public class GroundObjectLocations : MonoBehaviour
             {
 
 
-                GameObject tempGameObject = new GameObject("displayConstructionResource");
-                tempGameObject.transform.position = new Vector3(x + i - offsetX + 0.5f, 0.2f, y + j - offsetY + 0.5f);
-                StorageSlot tempstorageSlot = tempGameObject.AddComponent<StorageSlot>();
-                list.Add(tempstorageSlot);
+                GameObject slotObject = new GameObject("displayConstructionResource");
+                slotObject.transform.position = new Vector3(x + i - offsetX + 0.5f, 0.2f, y + j - offsetY + 0.5f);
+                list.Add(slotObject.AddComponent<StorageSlot>());
                 buildingsOnTile[x + i - offsetX, y + j - offsetY] = buildingInstances[buildingInstances.Count - 1];
             }
         }
@@ -642,27 +641,27 @@ public class GroundObjectLocations : MonoBehaviour
     }
 
     //gets the building at a location
-    public BuildingInstance GetBuildingAtLocation(int a, int b)
+    public BuildingInstance GetBuildingAtLocation(int x, int y)
     {
-        if (a < 0)
+        if (x < 0)
         {
             return null;
         }
-        if(b<0)
+        if(y<0)
         {
             return null;
         }
-        if(a>=buildingsOnTile.GetLength(0))
+        if(x>=buildingsOnTile.GetLength(0))
         {
             return null;
         }
-        if (b >= buildingsOnTile.GetLength(1))
+        if (y >= buildingsOnTile.GetLength(1))
         {
             return null;
         }
-        if (buildingsOnTile[a, b] != null)
+        if (buildingsOnTile[x, y] != null)
         {
-            return buildingsOnTile[a, b];
+            return buildingsOnTile[x, y];
         }
         return null;
     }
@@ -746,15 +745,15 @@ public class GroundObjectLocations : MonoBehaviour
     //Gets an array of bools with each element having a value true if the tile is occupied, and false if the tile is unoccupied
     //This function will also return false if the tile is off the map
     //This function is way more efficient than repeatidly calling isTileOccupied(x, y)
-    public bool[,] isTileOccupied(int a, int b, int SelectionSizeX, int SelectionSizeY)
+    public bool[,] isTileOccupied(int startX, int startY, int SelectionSizeX, int SelectionSizeY)
     {
         bool[,] result = new bool[SelectionSizeX, SelectionSizeY];
         for (int i = 0; i < SelectionSizeX; ++i)
         {
             for (int j = 0; j < SelectionSizeY; ++j)
             {
-                int x = a + i;
-                int y = b + j;
+                int x = startX + i;
+                int y = startY + j;
                 //checks if the tile is on the map, and if there is a building
                 //or rock on the tile
                 if (x >= 0 && x < xSize && y >= 0 && y < ySize)
@@ -778,8 +777,8 @@ public class GroundObjectLocations : MonoBehaviour
         {
             for (int j = 0; j < SelectionSizeY; ++j)
             {
-                int x = a + i;
-                int y = b + j;
+                int x = startX + i;
+                int y = startY + j;
                 if (x >= 0 && x < xSize && y >= 0 && y < ySize)
                 {
                     int neighbourX = x - 1;
@@ -803,11 +802,11 @@ public class GroundObjectLocations : MonoBehaviour
         return result;
     }
 
-    public bool IsWalkable(int a, int b)
+    public bool IsWalkable(int x, int y)
     {
-        if (GetBuildingAtLocation(a, b) != null)
+        if (GetBuildingAtLocation(x, y) != null)
         {
-            if (GetBuildingAtLocation(a, b).myType == Building.Road || GetBuildingAtLocation(a, b).myType == Building.Bridge)
+            if (GetBuildingAtLocation(x, y).myType == Building.Road || GetBuildingAtLocation(x, y).myType == Building.Bridge)
             {
                 return true;
             }
