@@ -139,12 +139,7 @@ public class CameraMovement : MonoBehaviour
     {
         get
         {
-            float a;
-            float b = 0;
-            a = minMoveSpeedPC;
-            b = maxMoveSpeedPC;
-
-            return a + (b - a) * currentSensitivity;
+            return minMoveSpeedPC + (maxMoveSpeedPC - minMoveSpeedPC) * currentSensitivity;
         }
 
         set
@@ -409,7 +404,7 @@ public class CameraMovement : MonoBehaviour
 
         Vector2 dir = from - to;
 
-        Vector3 dirNormalized = (Vector3)dir.normalized;
+        Vector3 dirNormalized = dir.normalized;
 
         var angle = Mathf.Atan2(dirNormalized.y, dirNormalized.x) * Mathf.Rad2Deg;
 
@@ -430,7 +425,7 @@ public class CameraMovement : MonoBehaviour
 
         Vector2 dir = from - to;
 
-        Vector3 dirNormalized = (Vector3)dir.normalized;
+        Vector3 dirNormalized = dir.normalized;
 
         var angle = Mathf.Atan2(dirNormalized.y, dirNormalized.x) * Mathf.Rad2Deg;
 
@@ -453,7 +448,7 @@ public class CameraMovement : MonoBehaviour
 
         Vector2 dir = from - to;
 
-        Vector3 dirNormalized = (Vector3)dir.normalized;
+        Vector3 dirNormalized = dir.normalized;
 
         var angle = Mathf.Atan2(dirNormalized.y, dirNormalized.x) * Mathf.Rad2Deg;
 
