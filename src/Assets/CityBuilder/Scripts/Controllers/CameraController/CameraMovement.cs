@@ -869,24 +869,24 @@ public class CameraMovement : MonoBehaviour
     {
         bool move = false;
         Vector3 direction = Vector3.zero;
-        Transform pos = CursorMovement.CursorObject.transform;
+        Transform cursor = CursorMovement.CursorObject.transform;
 
-        if (pos.position.y > Screen.height - boundary)
+        if (cursor.position.y > Screen.height - boundary)
         {
             direction += transform.forward;
             move = true;
         }
-        else if (pos.position.y < boundary)
+        else if (cursor.position.y < boundary)
         {
             direction += -transform.forward;
             move = true;
         }
-        else if (pos.position.x < boundary)
+        else if (cursor.position.x < boundary)
         {
             direction += -transform.right;
             move = true;
         }
-        else if (pos.position.x > Screen.width - boundary)
+        else if (cursor.position.x > Screen.width - boundary)
         {
             direction += transform.right;
             move = true;
@@ -909,7 +909,7 @@ public class CameraMovement : MonoBehaviour
         transform.position = new Vector3(Mathf.Clamp(transform.position.x, minXpos, maxXpos), 0,
                              Mathf.Clamp(transform.position.z, minYpos, maxYpos));
 
-        screenPointRay = Camera.main.ScreenPointToRay(pos.position);
+        screenPointRay = Camera.main.ScreenPointToRay(cursor.position);
 
         float enter = 0.0f;
 
@@ -1057,11 +1057,11 @@ public class CameraMovement : MonoBehaviour
 
         float targetVal = minZoom + ((maxZoom - minZoom) * currentZoom);
 
-        float temp = 0;
+        float zoomVelocity = 0;
 
         if (!ApproximateVal(cam.orthographicSize, targetVal, 0.05f))
         {
-            Mathf.SmoothDamp(cam.orthographicSize, targetVal, ref temp, controllerZoomLerp * Time.unscaledDeltaTime);
+            Mathf.SmoothDamp(cam.orthographicSize, targetVal, ref zoomVelocity, controllerZoomLerp * Time.unscaledDeltaTime);
             cam.orthographicSize = Mathf.Lerp(cam.orthographicSize, targetVal, controllerZoomLerp * Time.unscaledDeltaTime);
         }
         else
@@ -1197,16 +1197,16 @@ public class CameraMovement : MonoBehaviour
 
     private bool IsAIOrBuilding(List<RaycastResult> results)
     {
-        bool x = false;
+        bool found = false;
         foreach (RaycastResult rs in results)
         {
             if (rs.gameObject.transform.root.GetComponent<BuildingInstance>() != null || rs.gameObject.transform.root.GetComponent<AIAgent>() != null)
             {
                 Debug.Log("<color=red>AI or Building is true</color>");
-                x = true;
+                found = true;
             }
         }
-        return x;
+        return found;
     }
 
     //Externals
