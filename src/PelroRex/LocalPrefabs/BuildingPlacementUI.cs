@@ -663,16 +663,16 @@ public class BuildingPlacementUI : MonoBehaviour
 
     private void SpawnBuilding(float x, float z, Building toBuild, float rotation, BuildingDetails details)
     {
-        BuildingInstance go = null;
+        BuildingInstance newBuilding = null;
 
-        go = Instantiate(details.prefab, new Vector3(x + 0.5f, 0.01f, z + 0.5f), Quaternion.Euler(0, rotation, 0));
+        newBuilding = Instantiate(details.prefab, new Vector3(x + 0.5f, 0.01f, z + 0.5f), Quaternion.Euler(0, rotation, 0));
 
         if(toBuild == Building.Bonfire)
         {
             GameController.GetInstance().musicPlayerInstance.OnPlaceBonfire();
         }
 
-        GroundObjectLocations.GetInstance().AddNewBuilding(go, (int)x, (int)z, details, rotation, details.GetMaxHealth(), 0);
+        GroundObjectLocations.GetInstance().AddNewBuilding(newBuilding, (int)x, (int)z, details, rotation, details.GetMaxHealth(), 0);
     }
 
     //------------SPAWN BUILDING-----------

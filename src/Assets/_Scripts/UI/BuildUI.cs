@@ -49,8 +49,8 @@ public class BuildUI : MonoBehaviour {
 	public void Initialize(){
 		buttons[0] = prototypeButton;
 		for (int i = 1; i < System.Enum.GetNames (typeof(Building)).Length; i++) {
-			BuildButton foodButton = GameObject.Instantiate (prototypeButton, buttonParent);
-			buttons [i] = foodButton;
+			BuildButton button = GameObject.Instantiate (prototypeButton, buttonParent);
+			buttons [i] = button;
 		}
 
 		for (int i = 0; i < System.Enum.GetNames (typeof(Building)).Length; i++) {
@@ -110,9 +110,9 @@ public class BuildUI : MonoBehaviour {
 			// made on a per chunk basis.
 			if (shouldShowButton && details.buildOn == BuiltOn.MapChunk) {
 				BuildingInstance tileEnt = GroundObjectLocations.GetInstance ().GetBuildingFromChunk (building);
-				int chunkIndex = (int)tileEnt.transform.position.x;
+				int indexX = (int)tileEnt.transform.position.x;
 				int indexZ = (int)tileEnt.transform.position.z;
-				bool unlocked = GroundObjectLocations.GetInstance ().isTileUnLocked (chunkIndex, indexZ);
+				bool unlocked = GroundObjectLocations.GetInstance ().isTileUnLocked (indexX, indexZ);
 				if (!unlocked) {
 					shouldShowButton = false;
 				}

@@ -88,9 +88,9 @@ public class ChangeItemUI : MonoBehaviour {
         }
 
         if (GameController.GetInstance().groundObjectInstance.dropInstance != null) {
-            Item t = GameController.GetInstance().groundObjectInstance.dropInstance.myType;
-            if (mAgent.CanUseItem(mCurrentSlot, mCurrentJob, t)) {
-                itemsList.Add(t);
+            Item droppedItem = GameController.GetInstance().groundObjectInstance.dropInstance.myType;
+            if (mAgent.CanUseItem(mCurrentSlot, mCurrentJob, droppedItem)) {
+                itemsList.Add(droppedItem);
             }
         }
         number = itemsList.Count;

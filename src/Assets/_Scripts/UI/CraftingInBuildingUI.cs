@@ -89,8 +89,8 @@ public class CraftingInBuildingUI : MonoBehaviour {
         }
         string requiredText = "";
         foreach (ResourceCostAtLevel res in storedItemData.requiredResources) {
-            string namee = LocalizationController.GetInstance().currentLanguageData.GetLocalizedResourceName(res.requiredResource);
-            requiredText += namee + ": " + res.addedQuantity + "/" + res.requiredQuantity + "\n";
+            string resourceName = LocalizationController.GetInstance().currentLanguageData.GetLocalizedResourceName(res.requiredResource);
+            requiredText += resourceName + ": " + res.addedQuantity + "/" + res.requiredQuantity + "\n";
         }
         
 

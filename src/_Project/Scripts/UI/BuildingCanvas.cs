@@ -13,11 +13,11 @@ public class BuildingCanvas : MonoBehaviour
     Tween tween;
     float workerDefaultScale = .8f;
 
-    public void Activate(BuildingInstance b, bool paused)
+    public void Activate(BuildingInstance aBuilding, bool paused)
     {
         healthBar.gameObject.SetActive(false);
         indicator.localScale = Vector3.one * 0.001f;
-        building = b;
+        building = aBuilding;
         if (paused) { ShowPause(); }else { Hide(); }
     }
 
