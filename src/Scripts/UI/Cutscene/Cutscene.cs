@@ -58,7 +58,7 @@ public class Spear : MonoBehaviour
         if (currentStep < 1)
         {
             trail.emitting = true;
-            currentStep += 2 * Time.deltaTime;
+            currentStep += moveSpeed * Time.deltaTime;
             Vector3 m1 = Vector3.Lerp(startPoint, middlePoint, currentStep);
             Vector3 m2 = Vector3.Lerp(middlePoint, endPoint, currentStep);
 
