@@ -89,15 +89,15 @@ public class LocalizationController : MonoBehaviour
         PlayerPrefs.SetInt("Language", (int)currentLanguageID);
         currentLanguageData = Resources.Load<LocalizationData>("Localization/" + currentLanguageID.ToString()); 
         Debug.Log("changing langauge to " + newLanguage);
-        MenuTextLocalization[] a = FindObjectsOfType<MenuTextLocalization>();
-        Debug.Log("found menu texts " + a.Length);
-        foreach (MenuTextLocalization m in a)
+        MenuTextLocalization[] menuTexts = FindObjectsOfType<MenuTextLocalization>();
+        Debug.Log("found menu texts " + menuTexts.Length);
+        foreach (MenuTextLocalization m in menuTexts)
         {
             m.ChangeLanguage();
         }
-        UITextLocalization[] u = FindObjectsOfType<UITextLocalization>();
-        Debug.Log("found ui texts " + u.Length);
-        foreach (UITextLocalization m in u)
+        UITextLocalization[] uiTexts = FindObjectsOfType<UITextLocalization>();
+        Debug.Log("found ui texts " + uiTexts.Length);
+        foreach (UITextLocalization m in uiTexts)
         {
             m.ChangeLanguage();
         }

@@ -24,7 +24,7 @@ public class LocalizationData : ScriptableObject
 
     public static int GetTotalLength()
     {
-        int a = System.Enum.GetNames(typeof(Resource)).Length
+        int total = System.Enum.GetNames(typeof(Resource)).Length
             + System.Enum.GetNames(typeof(Item)).Length
             + System.Enum.GetNames(typeof(Jobs)).Length
             + System.Enum.GetNames(typeof(Building)).Length
@@ -43,8 +43,8 @@ public class LocalizationData : ScriptableObject
             + System.Enum.GetNames(typeof(GoapActions)).Length
             + System.Enum.GetNames(typeof(Tutorial)).Length
             + System.Enum.GetNames(typeof(MenuTexts)).Length;
-        Debug.Log("total is " + a);
-        return a;
+        Debug.Log("total is " + total);
+        return total;
     }
 
     public void Initialize(string[] data, int startIndex, int stopIndex)
@@ -126,12 +126,12 @@ public class LocalizationData : ScriptableObject
         }
         Debug.Log("first main quest " + mainQuestNames[0]);
 
-        int q = 0;
+        int dialogueIndex = 0;
         for (int i = 0; i < System.Enum.GetNames(typeof(QuestDialogue)).Length; i++)
         {
             for (int j = 0; j < 3; j++)
             {
-                questDialogueNames[q++] = data[index++];
+                questDialogueNames[dialogueIndex++] = data[index++];
             }
         }
         Debug.Log("first ship message " + questDialogueNames[0]);

@@ -47,15 +47,15 @@ public class AddNewOccupantButton : MonoBehaviour
         agiDisplay.text = "AGI " + ws.agility;
         intDisplay.text = "INT " + ws.intelligence;
 
-        float h = ((float)ws.myHealth / (float)ws.maxHealth) * 100;
-        float e = ((float)ws.myEnergy / (float)ws.maxEnergy) * 100;
-        float st = ((float)ws.currentStomachFill / (float)ws.maxStomachFill) * 100;
+        float healthPercent = ((float)ws.myHealth / (float)ws.maxHealth) * 100;
+        float energyPercent = ((float)ws.myEnergy / (float)ws.maxEnergy) * 100;
+        float hungerPercent = ((float)ws.currentStomachFill / (float)ws.maxStomachFill) * 100;
 
-        if (h < 10)
+        if (healthPercent < 10)
         {
             health.color = low;
         }
-        else if (h < 60)
+        else if (healthPercent < 60)
         {
             health.color = medium;
         }
@@ -65,11 +65,11 @@ public class AddNewOccupantButton : MonoBehaviour
         }
 
 
-        if (e < 10)
+        if (energyPercent < 10)
         {
             energy.color = low;
         }
-        else if (e < 60)
+        else if (energyPercent < 60)
         {
             energy.color = medium;
         }
@@ -78,11 +78,11 @@ public class AddNewOccupantButton : MonoBehaviour
             energy.color = normal;
         }
 
-        if (st < 10)
+        if (hungerPercent < 10)
         {
             hunger.color = low;
         }
-        else if (st < 60)
+        else if (hungerPercent < 60)
         {
             hunger.color = medium;
         }

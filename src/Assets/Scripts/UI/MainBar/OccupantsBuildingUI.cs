@@ -61,8 +61,8 @@ public class OccupantsBuildingUI : MonoBehaviour
 
         for (int i = homelessNames.Count; i < homeless.Count; i++)
         {
-            AddNewOccupantButton a = Instantiate(homelessPrototype, homelessParent);
-            homelessNames.Add(a);
+            AddNewOccupantButton newButton = Instantiate(homelessPrototype, homelessParent);
+            homelessNames.Add(newButton);
         }
 
         for (int i = 0; i < homeless.Count; i++)
