@@ -13,22 +13,22 @@ public class SentShipData : MonoBehaviour
 
     public void Show(ShipOnExpedition loadedData, ItemDetails shipData)
     {
-        int maxFood = loadedData.cargo;
+        int food = loadedData.cargo;
         int survival = 0;
         int crew = loadedData.crew.Count;
 
         shipType.sprite = shipData.icon;
         shipName.text = LocalizationController.GetInstance().currentLanguageData.GetLocalizedItemName(loadedData.shipType);
         crewNumber.text = LocalizationController.GetInstance().currentLanguageData.GetLocalizedUIName(UITexts.CREW) + " " + crew.ToString();
-        cargo.text = LocalizationController.GetInstance().currentLanguageData.GetLocalizedResourceName(Resource.Food) + " " + maxFood.ToString() + "/" + shipData.effectiveness;
+        cargo.text = LocalizationController.GetInstance().currentLanguageData.GetLocalizedResourceName(Resource.Food) + " " + food.ToString() + "/" + shipData.effectiveness;
 
-        if (maxFood == 0 || crew == 0)
+        if (food == 0 || crew == 0)
         {
             survival = 0;
         }
         else
         {
-            survival = maxFood / crew;
+            survival = food / crew;
         }
 
 

@@ -102,8 +102,8 @@ public class WorkerButton : MonoBehaviour {
 
         GameUI.GetInstance().ClickSoundSmall();
 
-        string key = LocalizationController.GetInstance().currentLanguageData.GetLocalizedJobName(agentJob);
-        MainBarUI.GetInstance().OnMainBarButtonPress(MainBarOptions.WorkerDetails, null, agent, key, agentJob);
+        string jobName = LocalizationController.GetInstance().currentLanguageData.GetLocalizedJobName(agentJob);
+        MainBarUI.GetInstance().OnMainBarButtonPress(MainBarOptions.WorkerDetails, null, agent, jobName, agentJob);
     }
 
     public void OnFire () {
