@@ -9,9 +9,9 @@ public class AddItemButton : MonoBehaviour
     public Image mSprite;
     private Item mItem;
     ExpeditionUI myUI;
-    public  void Set(Item i, ExpeditionUI ui)
+    public  void Set(Item item, ExpeditionUI ui)
     {
-        mItem = i;
+        mItem = item;
         myUI = ui;
         ItemDetails details = GameController.GetInstance().itemData.GetItemDetails(mItem);
         mName.text        = LocalizationController.GetInstance().currentLanguageData.GetLocalizedItemName(mItem);

@@ -8,9 +8,9 @@ public class AddResourceButton : MonoBehaviour
     public Text mQuantity;
     ExpeditionUI myUI;
 
-    public void Set(Resource i, ExpeditionUI ui)
+    public void Set(Resource resource, ExpeditionUI ui)
     {
-        myType = i;
+        myType = resource;
         myUI = ui;
         mName.text = LocalizationController.GetInstance().currentLanguageData.GetLocalizedResourceName(myType);
     }

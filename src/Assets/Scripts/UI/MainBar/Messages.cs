@@ -79,7 +79,7 @@ public class Messages : MonoBehaviour
         if(futureMessageQueue.Count > 0)
         {
             Message toShow = futureMessageQueue[0];
-            AIAgent speak = futureAgentQueue[0];
+            AIAgent speaker = futureAgentQueue[0];
             MessageData data = futureMessageData[0];
             bool forcePopup = forcePopUpList[0];
 
@@ -91,17 +91,17 @@ public class Messages : MonoBehaviour
 
             string textToShow = GetTextMessage(toShow, data);
 
-            if (speak == null)
+            if (speaker == null)
             {
-                speak = WorkerManager.GetInstance().GetRandomWorker(false, Jobs.Builder);
+                speaker = WorkerManager.GetInstance().GetRandomWorker(false, Jobs.Builder);
             }
 
-            notifications.AddNotification(textToShow, speak);
+            notifications.AddNotification(textToShow, speaker);
 
             
-            if (speak.GetIsVisible() && forcePopup == false)
+            if (speaker.GetIsVisible() && forcePopup == false)
             {
-                speak.ShowMessageBox(textToShow);
+                speaker.ShowMessageBox(textToShow);
             }
             else
             {
@@ -109,7 +109,7 @@ public class Messages : MonoBehaviour
                 go.SetActive(true);
                 previousTimeScale = Time.timeScale;
                 Time.timeScale = 0;
-                Display(textToShow, speak);
+                Display(textToShow, speaker);
             }
         }
     }
