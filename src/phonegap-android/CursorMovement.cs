@@ -79,7 +79,7 @@ public class CursorMovement : MonoBehaviour {
 
         if (speedItBack) {
             cursorSpeed = Mathf.Lerp(cursorSpeed, cursorSpeedAtFast, Time.unscaledDeltaTime / 8);
-            if (Approximate.ApproximateContentx2(cursorSpeed, cursorSpeedAtFast, 10)) {
+            if (Approximate.Approximately(cursorSpeed, cursorSpeedAtFast, 10)) {
                 cursorSpeed = cursorSpeedAtFast;
                 speedItBack = false;
             }

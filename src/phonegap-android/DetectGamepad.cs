@@ -68,7 +68,7 @@ public class DetectGamepad : MonoBehaviour
 
     // Update is called once per frame
     void Update() {
-        if (!Approximate.ApproximateContentx2(mousePos, Input.mousePosition, 0.5f) ||
+        if (!Approximate.Approximately(mousePos, Input.mousePosition, 0.5f) ||
             Input.GetKeyDown(KeyCode.UpArrow) ||
             Input.GetKeyDown(KeyCode.DownArrow) ||
             Input.GetKeyDown(KeyCode.LeftArrow) ||

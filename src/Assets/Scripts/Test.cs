@@ -32,7 +32,7 @@ public class Test : MonoBehaviour
         offset01 = object01.transform.position - startPos01;
         offset02 = object02.transform.position - startPos02;
 
-        if (Approximate.ApproximateContentx2(offset01.x, offset02.x, 0.1f) || offset02.x >= offset01.x)
+        if (Approximate.Approximately(offset01.x, offset02.x, 0.1f) || offset02.x >= offset01.x)
         {
             moving = false;
         }
