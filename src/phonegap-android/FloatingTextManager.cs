@@ -11,20 +11,20 @@ public class FloatingTextManager : MonoBehaviour
         messageQueue = new Dictionary<Transform, List<FloatingMessageData>>();
     }
 
-    public void ShowNewFloatingText(Sprite suffix, string symbol, int quantity, Transform tArg) {
+    public void ShowNewFloatingText(Sprite icon, string symbol, int quantity, Transform tArg) {
         if (quantity == 0) {
             return;
         }
 
-        FloatingMessageData mData = new FloatingMessageData();
-        mData.icon = suffix;
-        mData.text = symbol + " " + quantity;
+        FloatingMessageData message = new FloatingMessageData();
+        message.icon = icon;
+        message.text = symbol + " " + quantity;
 
         if (messageQueue.ContainsKey(tArg)) {
-            messageQueue[tArg].Add(mData);
+            messageQueue[tArg].Add(message);
         } else {
             messageQueue.Add(tArg, new List<FloatingMessageData>());
-            messageQueue[tArg].Add(mData);
+            messageQueue[tArg].Add(message);
         }
         Debug.Log(tArg + " message queue has count " + messageQueue[tArg].Count);
     }
