@@ -40,7 +40,7 @@ public class DetectGamepad : MonoBehaviour
 
         return isGamepadEnabled;
     }
-    public bool MoreThanTwoGamePad()
+    public bool MoreThanOneGamePad()
     {
         string[] joystickNames = Input.GetJoystickNames();
         bool byTwo = false;
