@@ -151,10 +151,10 @@ public class CursorMovement : MonoBehaviour {
             grossPosition.y + verticalAxis * cursorSpeed);
 
 
-        Vector3 originPosition = new Vector3(transform.localPosition.x + grossPosition.x,
+        Vector3 targetPosition = new Vector3(transform.localPosition.x + grossPosition.x,
             transform.localPosition.y + grossPosition.y, 0);
 
-        transform.localPosition = Vector3.Lerp(transform.localPosition, originPosition,
+        transform.localPosition = Vector3.Lerp(transform.localPosition, targetPosition,
             mainSpeed * Time.unscaledDeltaTime * currentSensitivity / Settings.defaultGamepadSensitivity);
 
         lastGrossPosition = transform.localPosition;
