@@ -20,8 +20,7 @@ public class SelectLanguage : MonoBehaviour
 
         for (int i = 1; i < buttonInstances.Length; ++i)
         {
-            LanguageButton newButton = Instantiate(buttonPrototype, buttonParent);
-            buttonInstances[i] = newButton;
+            buttonInstances[i] = Instantiate(buttonPrototype, buttonParent);
         }
     }
 

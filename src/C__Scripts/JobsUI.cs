@@ -16,8 +16,7 @@ public class JobsUI : MonoBehaviour
         buttonInstances.Add(buttonPrototype);
 
         for (int i = 1; i < System.Enum.GetNames(typeof(Jobs)).Length; i++) {
-            JobButton temp = Instantiate(buttonPrototype, buttonsParent);
-            buttonInstances.Add(temp);
+            buttonInstances.Add(Instantiate(buttonPrototype, buttonsParent));
         }
 
         for (int i = 0; i < System.Enum.GetNames(typeof(Jobs)).Length; i++) {

@@ -27,8 +27,7 @@ public class WorkersUI : MonoBehaviour
         }
         for (int i = buttonInstances.Count; i < mShown.Count; i++)
         {
-            WorkerButton clone = Instantiate(buttonPrototype, buttonsParent);
-            buttonInstances.Add(clone);
+            buttonInstances.Add(Instantiate(buttonPrototype, buttonsParent));
         }
 
         for (int i = 0; i < mShown.Count; i++)

@@ -112,8 +112,7 @@ public class ExpeditionUI : MonoBehaviour {
         if (shipButtonList.Count < shipsList.Count) {
             for (int i = shipButtonList.Count; i < shipsList.Count; i++)
             {
-                AddItemButton btn = Instantiate(buttonPrototype, buttonsParent);
-                shipButtonList.Add(btn);
+                shipButtonList.Add(Instantiate(buttonPrototype, buttonsParent));
             }
         }
 
