@@ -47,10 +47,10 @@ public class ExpeditionUI : MonoBehaviour {
 
     void UpdateShipList() {
         shipsList.Clear();
-        foreach (BuildingInstance CraftingBuilding in GroundObjectLocations.GetInstance().GetCraftingBuilding()) {
-            if (CraftingBuilding.myType == Building.Shipyard)
+        foreach (BuildingInstance craftingBuilding in GroundObjectLocations.GetInstance().GetCraftingBuilding()) {
+            if (craftingBuilding.myType == Building.Shipyard)
             {
-                CarpentersWorshop carpentry = CraftingBuilding.crafting;
+                CarpentersWorshop carpentry = craftingBuilding.crafting;
                 for (int i = 0; i < carpentry.itemsUnderConstruction.Count; i++)
                 {
                     if(carpentry.itemsUnderConstruction[i].currentQuantity > 0)
