@@ -59,23 +59,23 @@ public class CharacterData : ScriptableObject
     }
 
 
-    public CharacterDetails GetCharacterData(AgentType i)
+    public CharacterDetails GetCharacterData(AgentType type)
     {
-        return data[(int)i];
+        return data[(int)type];
     }
 
-    public AIAgent GetCharacterPrefab(AgentType i)
+    public AIAgent GetCharacterPrefab(AgentType type)
     {
-        return prefab[(int)i];
+        return prefab[(int)type];
     }
 
-    public Resource GetLoot(AgentType i)
+    public Resource GetLoot(AgentType type)
     {
-        return loot[(int)i];
+        return loot[(int)type];
     }
 
-    public AgentType GetBoss(AgentType i)
+    public AgentType GetBoss(AgentType type)
     {
-        return boss[(int)i];
+        return boss[(int)type];
     }
 }

@@ -10,8 +10,8 @@ public class InteractPin : MonoBehaviour
     public GameObject levelUpObj;
     public GameObject talkObj;
 
-    public void Init(AIAgent a) {
-        agent = a;
+    public void Init(AIAgent agentArg) {
+        agent = agentArg;
 
         transform.DOScale(0.001f, 0.01f);
     }

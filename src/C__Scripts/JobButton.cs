@@ -13,8 +13,8 @@ public class JobButton : MonoBehaviour
 
     JobsUI jobs;
 
-    public void Set(Jobs current, JobsUI j) {
-        jobs = j;
+    public void Set(Jobs current, JobsUI jobsUI) {
+        jobs = jobsUI;
         mJob = current;
 
         if (current != Jobs.Patroller) {
@@ -27,8 +27,8 @@ public class JobButton : MonoBehaviour
         selection.SetActive(false);
     }
 
-    public void UpdateNumber(int i) {
-        numberOfWorkers.text = i.ToString();
+    public void UpdateNumber(int workerCount) {
+        numberOfWorkers.text = workerCount.ToString();
     }
 
     public void OnClick() {

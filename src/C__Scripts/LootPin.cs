@@ -25,7 +25,7 @@ public class LootPin : MonoBehaviour
     bool isSelected = false;
     bool isShowingIndicator = false;
 
-    public void Init(AIAgent a) {
+    public void Init(AIAgent agentArg) {
 
         ringScale = ring.transform.localScale;
         lootScale = lootIcon.transform.localScale;
@@ -33,7 +33,7 @@ public class LootPin : MonoBehaviour
         isSelected = false;
         isShowingIndicator = false; 
 
-        agent = a;
+        agent = agentArg;
 
         HidePin();
 
