@@ -108,7 +108,7 @@ public class ScreenResolution : MonoBehaviour
         RuntimeManager.PlayOneShot(buttonClick, transform.position);
         if((int)VideoController.GetInstance().antiAliasing< System.Enum.GetNames(typeof(AntiAliasingOptions)).Length-1)
         {
-                VideoController.GetInstance().antiAliasing = (AntiAliasingOptions)((int)VideoController.GetInstance().antiAliasing)+1;
+                VideoController.GetInstance().antiAliasing = VideoController.GetInstance().antiAliasing+1;
         }
         else
         {
