@@ -27,9 +27,9 @@ public class AnimateCanvasGroupOnEnable : MonoBehaviour
             moveTween.Kill(true);
         }
 
-        var position = canvas.transform.position.y;
+        var originalY = canvas.transform.position.y;
         canvas.transform.position = new Vector3(canvas.transform.position.x, canvas.transform.position.y - 100f, canvas.transform.position.z);
 
-        moveTween = canvas.transform.DOMoveY(position, 0.3f).SetDelay(0.2f).SetEase(Ease.InQuint).SetUpdate(true);
+        moveTween = canvas.transform.DOMoveY(originalY, 0.3f).SetDelay(0.2f).SetEase(Ease.InQuint).SetUpdate(true);
     }
 }
