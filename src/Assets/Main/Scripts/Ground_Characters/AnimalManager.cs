@@ -294,11 +294,11 @@ public class AnimalManager : MonoBehaviour, ICharacterManager
             }
 
             //random the y row
-            int randomY = GroundObjectLocations.GetInstance().groundTiles.GetLength(0) - 1;
-            int randomX = buildingRow[Random.Range(0, buildingRow.Length)];
+            int spawnX = GroundObjectLocations.GetInstance().groundTiles.GetLength(0) - 1;
+            int spawnY = buildingRow[Random.Range(0, buildingRow.Length)];
 
             //create character instance and init
-            Vector3 vector = new Vector3(randomY + 0.5f, 0f, randomX + 0.5f);
+            Vector3 vector = new Vector3(spawnX + 0.5f, 0f, spawnY + 0.5f);
 
             AIAgent newAgent = GameController.GetInstance().characterManagerInstance.GetAgentInstance(vector, spawnToday);
             CharacterDetails details = GameController.GetInstance().characterManagerInstance.characterData.GetCharacterData(spawnToday);
@@ -397,7 +397,7 @@ public class AnimalManager : MonoBehaviour, ICharacterManager
 
     public List<AIAgent> GetEnemies()
     {
-        return WorkerManager.GetInstance().mWorkers[16];
+        return WorkerManager.GetInstance().mWorkers[(int)Jobs.Hunter];
     }
 
 
