@@ -160,8 +160,8 @@ public class WorkerStats : MonoBehaviour
     public void BruteHealth()
     {
         maxHealth = maxHealth + maxHealth / 2;
-        float num = (float)maxHealth / 100f;
-        healthBar.transform.localScale = new Vector3(num, 1, 1);
+        float healthBarScale = maxHealth / 100f;
+        healthBar.transform.localScale = new Vector3(healthBarScale, 1, 1);
     }
 
     public int GetMeleeDamage()
@@ -199,8 +199,7 @@ public class WorkerStats : MonoBehaviour
         strength = str;
         agility = agi;
         intelligence = intl;
-        int f = strength + intelligence + agility;
-        level = f;
+        level = strength + intelligence + agility;
         expereience = xp;
         
         if (expereience > GetRequiredExperienceAtLevel(level)) mAgent.LevelUpAvailable();
@@ -211,8 +210,8 @@ public class WorkerStats : MonoBehaviour
         myHealth = h;
         maxHealth = mh;
         
-        float num = (float)maxHealth / 100f;
-        healthBar.transform.localScale = new Vector3(num, 1, 1);
+        float healthBarScale = maxHealth / 100f;
+        healthBar.transform.localScale = new Vector3(healthBarScale, 1, 1);
         healthBar.maxValue = maxHealth;
         healthBar.value = myHealth;
         
@@ -250,21 +249,21 @@ public class WorkerStats : MonoBehaviour
         expereience = 0;
 
         level = lvl;
-        int num = level;
+        int points = level;
         
         //Initial values for basic attributes.
-        strength = Random.Range(1, num-1);
-        num = num - strength;
-        agility = Random.Range(1, num);
-        num = num - agility;
-        intelligence = num;
+        strength = Random.Range(1, points-1);
+        points = points - strength;
+        agility = Random.Range(1, points);
+        points = points - agility;
+        intelligence = points;
         
         skillsLearned = new List<Skills>();
         maxHealth = mData.health;//DEFAULT
-        num = level;
-        while (num >= 5)
+        points = level;
+        while (points >= 5)
         {
-            num = num - 5;
+            points = points - 5;
             Skills newSkill = AddNewSkill();
             AddSkillEffect(newSkill);
         }
@@ -279,8 +278,8 @@ public class WorkerStats : MonoBehaviour
             StartCoroutine(showSpeechBox());
         }
         
-        float num2 = (float)maxHealth / 100f;
-        healthBar.transform.localScale = new Vector3(num2, 1, 1);
+        float healthBarScale = maxHealth / 100f;
+        healthBar.transform.localScale = new Vector3(healthBarScale, 1, 1);
         healthBar.maxValue = maxHealth;
         healthBar.value = myHealth;
         healthBar.gameObject.SetActive(false);
