@@ -394,7 +394,7 @@ public class WorkerStats : MonoBehaviour
         return currentStomachFill < maxStomachFill;
     }
 
-    public void UpdateEnemrgy(bool isPerformingAction, GoapActions currentAction)
+    public void UpdateEnergy(bool isPerformingAction, GoapActions currentAction)
     {
         if (isPerformingAction && (currentAction == GoapActions.SleepInHut || currentAction == GoapActions.SleepByBonfire))
         {

@@ -309,7 +309,7 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
             {
                 continue;
             }
-            agent.myStats.UpdateEnemrgy(agent.isExecutingAction, agent.currentActionType);
+            agent.myStats.UpdateEnergy(agent.isExecutingAction, agent.currentActionType);
             agent.myStats.IncreaseHunger(agent.isExecutingAction, agent.currentActionType);
             if (agent.myStats.currentStomachFill == 0)
             {
