@@ -29,7 +29,6 @@ public class Beams : MonoBehaviour
             beams.Play();
         }
 
-        var emissionAmmount = particleEmission.Evaluate(normalizedDayTime);
-        emission.rateOverTime = emissionAmmount;
+        emission.rateOverTime = particleEmission.Evaluate(normalizedDayTime);
     }
 }

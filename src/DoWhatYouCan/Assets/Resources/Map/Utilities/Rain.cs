@@ -11,13 +11,13 @@ public class Rain : MonoBehaviour
     public ParticleSystem rainParticles;
     public ParticleSystem splashParticles;
 
-    private ParticleSystem.EmissionModule emission1;
-    private ParticleSystem.EmissionModule emission2;
+    private ParticleSystem.EmissionModule rainEmission;
+    private ParticleSystem.EmissionModule splashEmission;
 
     void Awake()
     {
-        emission1 = rainParticles.emission;
-        emission2 = splashParticles.emission;
+        rainEmission = rainParticles.emission;
+        splashEmission = splashParticles.emission;
     }
 
     public void SetValue(float value)
@@ -28,8 +28,8 @@ public class Rain : MonoBehaviour
     void Update()
     {
         var rate = particleEmission.Evaluate(rainValue);
-        emission1.rateOverTime = rate;
-        emission2.rateOverTime = rate;
+        rainEmission.rateOverTime = rate;
+        splashEmission.rateOverTime = rate;
     }
 
     public void StartSnow(float delay)
