@@ -32,12 +32,12 @@ public class Rain : MonoBehaviour
         splashEmission.rateOverTime = rate;
     }
 
-    public void StartSnow(float delay)
+    public void StartRain(float delay)
     {
         DOTween.To(() => rainValue, x => rainValue = x, 1f, 40f).SetDelay(delay);
     }
 
-    public void StopSnow(float delay)
+    public void StopRain(float delay)
     {
         DOTween.To(() => rainValue, x => rainValue = x, 0, 40f).SetDelay(delay);
     }
