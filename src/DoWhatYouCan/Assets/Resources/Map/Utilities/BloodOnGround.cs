@@ -54,36 +54,36 @@ public class BloodOnGround : MonoBehaviour
         }
         if (!exists)
         {
-            SpriteRenderer obj = null;
+            SpriteRenderer blood = null;
             if (disabledBlood.Count > 0)
             {
-                obj = disabledBlood[0];
+                blood = disabledBlood[0];
                 disabledBlood.RemoveAt(0);
 
-                obj.gameObject.SetActive(true);
-                obj.transform.position = new Vector3(x + 0.5f, 0.01f, z + 0.5f);
-                obj.transform.rotation = Quaternion.Euler(90, 0, 0);
+                blood.gameObject.SetActive(true);
+                blood.transform.position = new Vector3(x + 0.5f, 0.01f, z + 0.5f);
+                blood.transform.rotation = Quaternion.Euler(90, 0, 0);
                 
             }
             else
             {
-                obj = Instantiate(bloodPrefab, new Vector3(x + 0.5f, 0.01f, z + 0.5f), Quaternion.Euler(90, 0, 0));
+                blood = Instantiate(bloodPrefab, new Vector3(x + 0.5f, 0.01f, z + 0.5f), Quaternion.Euler(90, 0, 0));
             }
-            obj.transform.SetParent(transform);
+            blood.transform.SetParent(transform);
             var location = new Vector2Int(x, z);
             bloodLocations.Add(location);
 
-            obj.transform.localScale = new Vector3(0f, 0f, 0f);
+            blood.transform.localScale = new Vector3(0f, 0f, 0f);
             var maxScale = percent * 0.5f;
             var time = 1f;
             var alpha = Random.Range(0.3f, 0.5f);
-            obj.DOFade(alpha, time);
-            obj.transform.DOScale(maxScale, time);
+            blood.DOFade(alpha, time);
+            blood.transform.DOScale(maxScale, time);
 
-            obj.DOFade(0f, 200f).SetDelay(time + 5f).OnComplete(() =>
+            blood.DOFade(0f, 200f).SetDelay(time + 5f).OnComplete(() =>
             {
-                obj.gameObject.SetActive(false);
-                disabledBlood.Add(obj);
+                blood.gameObject.SetActive(false);
+                disabledBlood.Add(blood);
                 bloodLocations.Remove(location);
             });
             return;
