@@ -94,7 +94,7 @@ public class TrainingBuilding : MonoBehaviour, IBuilding
             requiredResources.addedQuantity += quantity;
         }
     }
-    public void WorkOneTick(AIAgent agent, int effortStrength, int effortAgility, int effotInt)
+    public void WorkOneTick(AIAgent agent, int effortStrength, int effortAgility, int effortIntelligence)
     {
         Debug.Log("training in building " + myBuilding.myType);
         if (agent.myStats.HasSkill(skillTraining))
@@ -119,7 +119,7 @@ public class TrainingBuilding : MonoBehaviour, IBuilding
                     currentCompletion += effortAgility;
                     break;
                 case Attributes.Intelligence:
-                    currentCompletion += effotInt;
+                    currentCompletion += effortIntelligence;
                     break;
             }
         }
@@ -141,34 +141,34 @@ public class TrainingBuilding : MonoBehaviour, IBuilding
                     statToCheck = effortAgility;
                     break;
                 case Attributes.Intelligence:
-                    statToCheck = effotInt;
+                    statToCheck = effortIntelligence;
                     break;
             }
 
-            bool rand = false;
+            bool success = false;
             if(statToCheck >= 6)
             {
-                rand = true;
+                success = true;
             }
             else if(statToCheck >= 5)
             {
-                rand = Random.Range(0f, 1f) > 0.2f;
+                success = Random.Range(0f, 1f) > 0.2f;
             }
             else if (statToCheck >= 4)
             {
-                rand = Random.Range(0f, 1f) > 0.3f;
+                success = Random.Range(0f, 1f) > 0.3f;
             }
             else if (statToCheck >= 3)
             {
-                rand = Random.Range(0f, 1f) > 0.5f;
+                success = Random.Range(0f, 1f) > 0.5f;
             }
             else if (statToCheck >= 2)
             {
-                rand = Random.Range(0f, 1f) > 0.7f;
+                success = Random.Range(0f, 1f) > 0.7f;
             }
             else 
             {
-                rand = Random.Range(0f, 1f) > 0.9f;
+                success = Random.Range(0f, 1f) > 0.9f;
             }
 
             Messages.Message message = Messages.Message.I_have_learnt_a_new_skill;
@@ -186,7 +186,7 @@ public class TrainingBuilding : MonoBehaviour, IBuilding
                     break;
             }
 
-            if (rand)//success
+            if (success)//success
             {
                 Debug.Log("training success");
                 switch (requiredAttributes)
