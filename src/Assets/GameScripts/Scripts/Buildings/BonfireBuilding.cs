@@ -13,17 +13,17 @@ public class BonfireBuilding : MonoBehaviour, IBuilding
 
     public void TickOneSecond(bool strongWinds)
     {
-        float v = 1f;
+        float scale = 1f;
         if (strongWinds)
         {
-            v = Random.Range(rainMinScale, rainMaxScale);
+            scale = Random.Range(rainMinScale, rainMaxScale);
         }
         else
         {
-            v = Random.Range(noRainMinScale, noRainMaxScale);
+            scale = Random.Range(noRainMinScale, noRainMaxScale);
         }
 
-        fire.DOScale(v, .9f);
+        fire.DOScale(scale, .9f);
     }
 
     public void OnUpgrade(BuildingInstance building)
