@@ -16,6 +16,5 @@ public enum Jobs
     ArcheryDisciple,
     SparringDisciple,
     AlchemyDisciple,
-    // index 16: AnimalManager.GetEnemies returns WorkerManager.mWorkers[16], the hunters
     Hunter
 }
