@@ -94,7 +94,7 @@ public class DepositInBuilding : GoapAction
         mAgent.myAnimator.SetBool(StringHashID.Walk, false);
         if (storageBuildingInstance != null)
         {
-            if ((int)mAgent.myInventory.carriedType == 0 || mAgent.myInventory.carriedType==Resource.Wine || mAgent.myInventory.carriedType==Resource.Brick)
+            if (mAgent.myInventory.carriedType == Resource.Wood || mAgent.myInventory.carriedType==Resource.Wine || mAgent.myInventory.carriedType==Resource.Brick)
             {
                 CommonSoundsString.GetInstance().DepositWood(mAgent.transform.position);
             }
