@@ -68,13 +68,13 @@ public class AddResourceForCrafting : GoapAction
         }
 
         mAgent.myAnimator.SetBool(StringHashID.Walk, false);
-        CarpentersWorshop worshop = mAgent.GetBuilding().crafting;
+        CarpentersWorshop workshop = mAgent.GetBuilding().crafting;
         mAgent.myAnimator.SetTrigger(StringHashID.Deposit);
         yield return new WaitForSeconds(2f);
-        if(worshop!=null)
+        if(workshop!=null)
         {
             mAgent.RemoveDesire(mAgent.myInventory.carriedType);
-            worshop.DepositResource(mAgent.myInventory.carriedType, mAgent.myInventory.GetResourceQuantity());
+            workshop.DepositResource(mAgent.myInventory.carriedType, mAgent.myInventory.GetResourceQuantity());
             mAgent.myInventory.SetResource(0);
         }
         mAgent.OnFinishAction(myType);
