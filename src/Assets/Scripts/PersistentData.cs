@@ -41,7 +41,7 @@ public class PersistentData : MonoBehaviour
     {
         if(readableCopy)
         {
-            SaveInt(fileName, data);
+            SaveReadableCopy(fileName, data);
         }
         Debug.Log("Trying to store " + fileName);
         fileOpen = true;
@@ -63,7 +63,7 @@ public class PersistentData : MonoBehaviour
         Debug.Log("File closed");
     }
 
-    void SaveInt(string fileName, string data)
+    void SaveReadableCopy(string fileName, string data)
     {
         StreamWriter writer = new StreamWriter(Application.persistentDataPath + "/" + fileName + ".txt");
         writer.WriteLine(data);
@@ -86,7 +86,7 @@ public class PersistentData : MonoBehaviour
             stream.Close();
             if(readableCopy)
             {
-                SaveInt(fileName, data);
+                SaveReadableCopy(fileName, data);
             }
             fileOpen = false;
             callback(exist, data);
