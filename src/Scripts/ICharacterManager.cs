@@ -11,7 +11,7 @@ public interface ICharacterManager
     bool AllEnemiesKilled();
     void OnActionFinish(AIAgent agent, GoapActions action);
     List<AIAgent> GetEnemies();
-    Vector2 FlockSeparation(AIAgent a);
+    Vector2 FlockSeparation(AIAgent agent);
     bool IsWorker();
     DayPhase GetDayPhase();
     bool IsJob(AIAgent agent, Jobs job);

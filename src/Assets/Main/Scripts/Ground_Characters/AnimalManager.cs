@@ -401,15 +401,15 @@ public class AnimalManager : MonoBehaviour, ICharacterManager
     }
 
 
-    public Vector2 FlockSeparation(AIAgent a)
+    public Vector2 FlockSeparation(AIAgent agent)
     {
         Vector2 v = Vector2.zero;
         int nAvoid = 0;
-        foreach (var item in roamingAnimals)
+        foreach (var other in roamingAnimals)
         {
-            if (item.GetIsVisible() && item != a)
+            if (other.GetIsVisible() && other != agent)
             {
-                var vecBetween = (item.transform.position - a.transform.position);
+                var vecBetween = (other.transform.position - agent.transform.position);
                 if (Vector3.SqrMagnitude(vecBetween) < 0.8f)
                 { // flockAvoidDist preset value
                     v.x += vecBetween.x;

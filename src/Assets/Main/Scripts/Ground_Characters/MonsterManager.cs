@@ -496,9 +496,9 @@ public class MonsterManager : MonoBehaviour, ICharacterManager
         return visibleWorkers;
     }
 
-    public Vector2 FlockSeparation(AIAgent a)
+    public Vector2 FlockSeparation(AIAgent agent)
     {
-        return OptimizationUtility.FlockSeparation(a, attackingMonsters);
+        return OptimizationUtility.FlockSeparation(agent, attackingMonsters);
     }
 
     public bool IsWorker()

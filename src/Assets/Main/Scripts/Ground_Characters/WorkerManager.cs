@@ -1068,9 +1068,9 @@ public class WorkerManager : MonoBehaviour, ICharacterManager
         return enemies;
     }
 
-    public Vector2 FlockSeparation(AIAgent a)
+    public Vector2 FlockSeparation(AIAgent agent)
     {
-        return OptimizationUtility.FlockSeparation(a, mWorkers);
+        return OptimizationUtility.FlockSeparation(agent, mWorkers);
     }
 
     public bool IsWorker()
